@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TransformRotationKeeper : MonoBehaviour 
+{
+	void Update ()
+	{
+        transform.rotation = Quaternion.identity;
+	}
+}
