@@ -331,12 +331,12 @@ public class Wiki : MonoBehaviour
 				m_aoTowersWiki[i].m_oButtonSprite.showFrame(m_aoTowersWiki[i].m_oButtonWikiData.LockedTexture);
 				if(m_aoTowersWiki[i].m_eTowerType == TowerXMLManager.eTowerType.STOP)
 				{
-					if(!m_oIceBeansBuy.activeInHierarchy && eTowerState == TowerXMLManager.eTowerState.UPGRADE)
+					if(!m_oIceBeansBuy.activeInHierarchy && eTowerState == TowerXMLManager.eTowerState.NOTBUY)
 						m_oIceBeansBuy.SetActive(true);
 				}
 				else if(m_aoTowersWiki[i].m_eTowerType == TowerXMLManager.eTowerType.LASER)
 				{
-					if(!m_oLaserBeansBuy.activeInHierarchy && eTowerState == TowerXMLManager.eTowerState.UPGRADE)
+					if(!m_oLaserBeansBuy.activeInHierarchy && eTowerState == TowerXMLManager.eTowerState.NOTBUY)
 						m_oLaserBeansBuy.SetActive(true);
 				}
 			}
@@ -517,7 +517,7 @@ public class Wiki : MonoBehaviour
 		{
 			if(iTowerIndex == 3 || iTowerIndex == 7)
 			{
-				if (eState == TowerXMLManager.eTowerState.UPGRADE)
+				if (eState == TowerXMLManager.eTowerState.NOTBUY)
 				{
 					StoreManager.Instance.m_oTowerStore.TowerButtonPressedOfType(iTowerIndex);
 					return;

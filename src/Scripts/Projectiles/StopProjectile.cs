@@ -10,6 +10,6 @@ public class StopProjectile : Projectile
 
         float fDuration = TowerManager.Instance.GetEnemyStopDuration((int)m_oTower.eTowerType, m_oTower.CurrentUpgrade);
 
-        m_oEnemyTarget.EnemyHitForStop(fDuration, m_fTimeToReachNormalSpeed);
+        m_oEnemyTarget.EnemyHitForStop(fDuration, m_fTimeToReachNormalSpeed, false);
 	}
 }

@@ -73,7 +73,7 @@ public class FSM : MonoBehaviour
         m_oaFSMStates.Add(sStateName, oNewState);
     }
 
-    protected void AddTransition(string sFromState, string sToState, FSMTransitionEvent oOnTransition)
+    protected void AddTransition(string sFromState, string sToState, FSMTransitionEvent oOnTransition = null)
     {
         if(!m_oaFSMStates.ContainsKey(sFromState) || !m_oaFSMStates.ContainsKey(sToState))
         {

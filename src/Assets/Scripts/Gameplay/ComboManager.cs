@@ -135,7 +135,7 @@ public class ComboManager : Singleton<ComboManager>
 			        MenuManager.Instance.PauseWithoutGUIChange = true;
                     if(CirclesManager.Instance.IsAnyCircleRotating())
                     {
-                        GameManager.Instance.UnpauseAfterCirlceRotation();
+                        GameManager.Instance.UnpauseAfterCirlceRotation(false);
 				        GameManager.Instance.Pause();
                     }
                     else

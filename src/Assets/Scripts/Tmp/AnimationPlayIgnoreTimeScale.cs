@@ -3,7 +3,7 @@ using System.Collections;
 
 public static class AnimationPlayIgnoreTimeScale {
     
-    public static IEnumerator Play(this Animation animation, string clipName, bool ignoreTimeScale, System.Action onComplete)
+    public static IEnumerator Play(this Animation animation, string clipName, bool ignoreTimeScale = true, System.Action onComplete = null)
     {
         if(ignoreTimeScale) {
             AnimationState _currState = animation[clipName];

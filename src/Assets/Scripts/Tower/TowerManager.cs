@@ -82,7 +82,7 @@ public class TowerManager	: Singleton<TowerManager> {
 		
 		m_oTowerXMLManager	=	Singleton<TowerXMLManager>.Instance;
 
-		m_abNewTowerCheck	=	new bool[(int)BaseTower.eTowerType.NUM_OF_TOWERS];
+		m_abNewTowerCheck	=	new bool[(int)TowerXMLManager.eTowerType.COUNT];
 		
 		m_oGUICamera = 		GameObject.FindWithTag(m_ksGUICameraTag);
 	}
@@ -665,7 +665,7 @@ public class TowerManager	: Singleton<TowerManager> {
 		
 		List<int>		aiAvailableTowers	=	LevelsManager.Instance.GetAvailableTowerList();
 		int 			iMaxCreationTowers  =   LevelsManager.Instance.GetTotalSlotEnabledOfLevel() ; 
-		for(int a=0; a<(int)BaseTower.eTowerType.NUM_OF_TOWERS && a<m_asTowerPrefabName.Length ; a++)
+		for(int a=0; a<(int)TowerXMLManager.eTowerType.COUNT && a<m_asTowerPrefabName.Length ; a++)
 		{
 			TowerPool	oTowerPool						=   new TowerPool();
 			oTowerPool.m_aoTowers				=	new List<BaseTower>();
@@ -673,12 +673,12 @@ public class TowerManager	: Singleton<TowerManager> {
 			
 			if(aiAvailableTowers.Contains(a))
 			{
-				if(a==(int)BaseTower.eTowerType.LASER_SNIPER)
+				if(a==(int)TowerXMLManager.eTowerType.LASER)
 				{
 					m_oBarrierManager.CreatePool(BarrierManager.eBarrierType.LASER);
 				}
 				
-				if(a==(int)BaseTower.eTowerType.ICE_TOWER)
+				if(a==(int)TowerXMLManager.eTowerType.STOP)
 				{
 					m_oBarrierManager.CreatePool(BarrierManager.eBarrierType.ICE);
 				}				
@@ -705,12 +705,12 @@ public class TowerManager	: Singleton<TowerManager> {
 		for(int a=0; a< aiExtraTowers.Count; a++){
 			int indexTowerPrefab = aiExtraTowers[a];
 			if(indexTowerPrefab<m_aoTowerPool.Count && m_aoTowerPool[indexTowerPrefab].m_aoTowers.Count == 0){
-				if(indexTowerPrefab==(int)BaseTower.eTowerType.LASER_SNIPER)
+				if(indexTowerPrefab==(int)TowerXMLManager.eTowerType.LASER)
 				{
 					m_oBarrierManager.CreatePool(BarrierManager.eBarrierType.LASER);
 				}
 				
-				if(indexTowerPrefab==(int)BaseTower.eTowerType.ICE_TOWER)
+				if(indexTowerPrefab==(int)TowerXMLManager.eTowerType.STOP)
 				{
 					m_oBarrierManager.CreatePool(BarrierManager.eBarrierType.ICE);
 				}			
@@ -990,7 +990,7 @@ public class TowerManager	: Singleton<TowerManager> {
 	/// <param name="iTowerType">Tower type.</param>
 	public Color	GetTowerColor(int iTowerType)
 	{
-		if(iTowerType<(int)BaseTower.eTowerType.NUM_OF_TOWERS && iTowerType<m_aoTowerColors.Length)
+		if(iTowerType<(int)TowerXMLManager.eTowerType.COUNT && iTowerType<m_aoTowerColors.Length)
 		{
 			return m_aoTowerColors[iTowerType];
 		}

@@ -142,24 +142,24 @@ public class BaseTower : MonoBehaviour
 	
 	public void OnEnable()
 	{
-		Singleton<PowerUpManager>.Instance.RegisterLaunched(PowerUpManager.ePowerUp.BOMB, 		   new BasePowerUp.PowerUpEvents(PauseForPowerUp));
-		Singleton<PowerUpManager>.Instance.RegisterLaunched(PowerUpManager.ePowerUp.SHOCKWAVE,    new BasePowerUp.PowerUpEvents(PauseForPowerUp));
-		Singleton<PowerUpManager>.Instance.RegisterLaunched(PowerUpManager.ePowerUp.DESTROYER,    new BasePowerUp.PowerUpEvents(PauseForPowerUpCentrifuge));
-		Singleton<PowerUpManager>.Instance.RegisterLaunchFinished(PowerUpManager.ePowerUp.BOMB, 		   new BasePowerUp.PowerUpEvents(UnpauseForPowerUp));
-		Singleton<PowerUpManager>.Instance.RegisterLaunchFinished(PowerUpManager.ePowerUp.DESTROYER,    new BasePowerUp.PowerUpEvents(UnpauseForPowerUp));
-		Singleton<PowerUpManager>.Instance.RegisterLaunchFinished(PowerUpManager.ePowerUp.SHOCKWAVE,    new BasePowerUp.PowerUpEvents(UnpauseForPowerUp));
+		Singleton<PowerUpManager>.Instance.RegisterLaunched((int)PowerUpManager.ePowerUpType.FIRERAIN, 		   new BasePowerUp.PowerUpEvents(PauseForPowerUp));
+		Singleton<PowerUpManager>.Instance.RegisterLaunched((int)PowerUpManager.ePowerUpType.FREEZING,    new BasePowerUp.PowerUpEvents(PauseForPowerUp));
+		Singleton<PowerUpManager>.Instance.RegisterLaunched((int)PowerUpManager.ePowerUpType.CENTRIFUGE,    new BasePowerUp.PowerUpEvents(PauseForPowerUpCentrifuge));
+		Singleton<PowerUpManager>.Instance.RegisterLaunchFinished((int)PowerUpManager.ePowerUpType.FIRERAIN, 		   new BasePowerUp.PowerUpEvents(UnpauseForPowerUp));
+		Singleton<PowerUpManager>.Instance.RegisterLaunchFinished((int)PowerUpManager.ePowerUpType.CENTRIFUGE,    new BasePowerUp.PowerUpEvents(UnpauseForPowerUp));
+		Singleton<PowerUpManager>.Instance.RegisterLaunchFinished((int)PowerUpManager.ePowerUpType.FREEZING,    new BasePowerUp.PowerUpEvents(UnpauseForPowerUp));
 	}
 	
 	public void OnDisable()
 	{		
 		if(Singleton<PowerUpManager>.IsAvailable)
 		{			
-			Singleton<PowerUpManager>.Instance.DeregisterLaunched(PowerUpManager.ePowerUp.BOMB, 		   new BasePowerUp.PowerUpEvents(PauseForPowerUp));
-			Singleton<PowerUpManager>.Instance.DeregisterLaunched(PowerUpManager.ePowerUp.DESTROYER,    new BasePowerUp.PowerUpEvents(PauseForPowerUpCentrifuge));
-			Singleton<PowerUpManager>.Instance.DeregisterLaunched(PowerUpManager.ePowerUp.SHOCKWAVE,    new BasePowerUp.PowerUpEvents(PauseForPowerUp));
-			Singleton<PowerUpManager>.Instance.DeregisterLaunchFinished(PowerUpManager.ePowerUp.BOMB, 		   new BasePowerUp.PowerUpEvents(UnpauseForPowerUp));
-			Singleton<PowerUpManager>.Instance.DeregisterLaunchFinished(PowerUpManager.ePowerUp.DESTROYER,    new BasePowerUp.PowerUpEvents(UnpauseForPowerUp));
-			Singleton<PowerUpManager>.Instance.DeregisterLaunchFinished(PowerUpManager.ePowerUp.SHOCKWAVE,    new BasePowerUp.PowerUpEvents(UnpauseForPowerUp));
+			Singleton<PowerUpManager>.Instance.DeregisterLaunched((int)PowerUpManager.ePowerUpType.FIRERAIN, 		   new BasePowerUp.PowerUpEvents(PauseForPowerUp));
+			Singleton<PowerUpManager>.Instance.DeregisterLaunched((int)PowerUpManager.ePowerUpType.CENTRIFUGE,    new BasePowerUp.PowerUpEvents(PauseForPowerUpCentrifuge));
+			Singleton<PowerUpManager>.Instance.DeregisterLaunched((int)PowerUpManager.ePowerUpType.FREEZING,    new BasePowerUp.PowerUpEvents(PauseForPowerUp));
+			Singleton<PowerUpManager>.Instance.DeregisterLaunchFinished((int)PowerUpManager.ePowerUpType.FIRERAIN, 		   new BasePowerUp.PowerUpEvents(UnpauseForPowerUp));
+			Singleton<PowerUpManager>.Instance.DeregisterLaunchFinished((int)PowerUpManager.ePowerUpType.CENTRIFUGE,    new BasePowerUp.PowerUpEvents(UnpauseForPowerUp));
+			Singleton<PowerUpManager>.Instance.DeregisterLaunchFinished((int)PowerUpManager.ePowerUpType.FREEZING,    new BasePowerUp.PowerUpEvents(UnpauseForPowerUp));
 		}
 
 		

@@ -59,7 +59,7 @@ public class SFXManager : Singleton<SFXManager> {
 	/// \param SFXEnum eType Type of SFX to play.
 	/// \param Vector3 vPos Position in world-space where the SFX will be played.
 	/// \param bool bLoop Whether to loop the SFX or not.
-	public int Play(SFXEnum eType, Vector3 vPos, bool bLoop) {
+	public int Play(SFXEnum eType, Vector3 vPos, bool bLoop = false) {
 		if (m_dPools.ContainsKey(eType)) {
 			return m_dPools[eType].Play(vPos, null, null, bLoop);
 		} else {
@@ -150,7 +150,7 @@ public class SFXManager : Singleton<SFXManager> {
 	/// \param SFXEnum eType Type of SFX to ask for.
 	/// \param int iElement particular SFX to ask for.
 	/// \param bool bNow frozen stop. do not want to wait until that all particles are dead.
-	public void Stop(SFXEnum eType, int iElement, bool bNow) {
+	public void Stop(SFXEnum eType, int iElement, bool bNow = false) {
 		if (m_dPools.ContainsKey(eType)) {
 			m_dPools[eType].Stop(iElement, bNow);
 		} else {

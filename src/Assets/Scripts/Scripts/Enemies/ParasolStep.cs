@@ -117,7 +117,7 @@ public class ParasolStep : BaseEnemy
 
 		// Get all the actives missile towers.
 		m_aoActiveMissileTowers.Clear();
-		m_aoActiveMissileTowers = TowerManager.Instance.GetActiveTowers(TowerXMLManager.eTowerType.MISSILE);
+		m_aoActiveMissileTowers = TowerManager.Instance.GetActiveTowers((int)TowerXMLManager.eTowerType.MISSILE);
 	}
 	
 	/// <summary>

@@ -468,7 +468,7 @@ public class BackButtonManager : MonoBehaviour
                 m_oAdviceManager.YesOkConfirm_Pressed();
             }
             else if(eType == AdviceManager.AdviceType.PLUS_MINUS ||
-                   eType == AdviceManager.AdviceType.CANCEL ||
+                   eType == AdviceManager.AdviceType.YES_NO ||
                    eType == AdviceManager.AdviceType.TOWER_STORE)
             {
                 m_oAdviceManager.NoCancel_Pressed();

@@ -217,11 +217,11 @@ public class StartSubTowerMenu : HorizontalDynamicSlotGUI<SubTowerStartGUI>
 				
 		for(int i = 0; i < 9; ++i)
 		{
-			if(!availableList.Contains(i) && (TowerXMLManager.Instance.GetTowerState(i) == TowerXMLManager.eTowerState.BUY || TowerXMLManager.Instance.GetTowerState(i) == TowerXMLManager.eTowerState.INIT_GAME))
+			if(!availableList.Contains(i) && (TowerXMLManager.Instance.GetTowerState(i) == TowerXMLManager.eTowerState.BUY || TowerXMLManager.Instance.GetTowerState(i) == TowerXMLManager.eTowerState.NOTBUY))
 			{
 				if(!m_oStartTowerMenu.GetExtraTowers().Contains(i))
 				{
-					if(TowerXMLManager.Instance.GetTowerState(i) == TowerXMLManager.eTowerState.BUY || TowerXMLManager.Instance.GetTowerState(i) == TowerXMLManager.eTowerState.INIT_GAME)
+					if(TowerXMLManager.Instance.GetTowerState(i) == TowerXMLManager.eTowerState.BUY || TowerXMLManager.Instance.GetTowerState(i) == TowerXMLManager.eTowerState.NOTBUY)
 					{
 						availableTowers.Add(i);// available and non selected are the posibilities for extra slot
 					}					

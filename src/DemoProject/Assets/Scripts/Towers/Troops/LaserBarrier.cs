@@ -27,7 +27,7 @@ public class LaserBarrier : BaseBarrier
             if(ListEnemy[i]!=null)
             {
                 int iDamageMultIndex = Mathf.Min(m_oFirstBarrierTower.CurrentUpgrade, m_oSecondBarrierTower.CurrentUpgrade);
-                float fDamage = TowerManager.Instance.GetDamage((int)eTowers.LASER, (int)ListEnemy[i].m_eEnemyType, iDamageMultIndex);
+                float fDamage = TowerManager.Instance.GetDamage((int)TowerXMLManager.eTowerType.LASER, (int)ListEnemy[i].m_eEnemyType, iDamageMultIndex);
                 ListEnemy[i].EnemyHitForContinuosDamage(fDamage * m_afDamageMult[iDamageMultIndex + 1]);
             }
         }

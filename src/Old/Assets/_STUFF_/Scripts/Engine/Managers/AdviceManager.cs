@@ -886,7 +886,7 @@ public class AdviceManager: MonoBehaviour
 	/// <summary>
     /// Show the confirm advice
     /// </summary>
-	public void ShowAdviceConfirm( string sTitle , string sMessage , AdviceEvent clbYesOk)
+	public void ShowAdviceConfirm( string sTitle , string sMessage , AdviceEvent clbYesOk = null)
 	{
 		if(m_bAnim)
 		{
