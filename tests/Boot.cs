@@ -21,7 +21,7 @@ public class BootTests
 		Host.Start(sPrefs, null);
 		UnityHost.Run(2f);
 		Assert.Equal("MenuLevel", Application.loadedLevelName);
-		Assert.Equal(1, PlayerPrefs.GetInt("FirstLoad"));
+		Assert.Equal(0, PlayerPrefs.GetInt("FirstLoad"));	// Boot's 1, read and cleared by the menu's first start
 		Assert.Equal(1, PlayerPrefs.GetInt("AchInit"));
 		Assert.False(PlayerPrefs.HasKey("WeelDegrees"));
 	}

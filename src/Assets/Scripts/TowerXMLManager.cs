@@ -151,6 +151,7 @@ public class TowerXMLManager : Singleton<TowerXMLManager>
 			TowerInfo oTowerInfo = new TowerInfo();
 			oTowerInfo.m_afDamage = new Dictionary<int, float>();
 			oTowerInfo.m_aoUpgrades = new List<TowerUpgrade>();
+			m_aoTowerInfo.Add(oTowerInfo);
 			oTowerInfo.m_iId = int.Parse(oTowerHash["-id"] as string);
 			oTowerInfo.m_iOrder = int.Parse(oTowerHash["-order"] as string);
 			oTowerInfo.m_iCost = int.Parse(oTowerHash["-cost"] as string);
@@ -267,8 +268,6 @@ public class TowerXMLManager : Singleton<TowerXMLManager>
 				
 				oTowerInfo.m_aoUpgrades.Add(oUpgradeInfo);
 			}
-			
-			m_aoTowerInfo.Add(oTowerInfo);
 		}
 		m_bLoaded = true;
 	}
