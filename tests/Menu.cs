@@ -103,10 +103,10 @@ public class MenuTests
 			Assert.Equal("Flag_ES", Picture("Localization_Image"));
 			Assert.Equal("Partidas guardadas", Text("MM_SavedGame_Button/Caption"));
 
-			// Offline, Play Games is not reached: the game says so
+			// No Google account: Play Games sign-in fails and the game says so
 			Do("tap MM_Achievemets_Button", "wait 1.5");
 			Assert.Equal(AdviceManager.AdviceType.CONFIRM, Advice());
-			Assert.Equal(Language.Get("ADV_NO_INTERNET", "TUT_BUTTONS"), Text("Advice_Message"));
+			Assert.Equal(Language.Get("ADV_ERROR_PROCESS", "TUT_BUTTONS"), Text("Advice_Message"));
 			Do("tap Advice_Button_Confirm", "wait 1.5");
 			Assert.Equal(AdviceManager.AdviceType.COUNT, Advice());
 

@@ -112,7 +112,7 @@ public static partial class Scenes
 		Add<BoxCollider>(oSEHand);
 		return Add<InGameTutorial>(o, "m_oTutorialInterface", oInterface, "m_oTutorialPanelInfo", oPanel, "m_oTutorialLabel", Add<sGUILabel>(Obj("Tutorial_Label", oPanel)),
 			"m_oGUICamera", oGUICamera.gameObject, "m_oSlotHand", oSlotHand, "m_oSpecialElementHand", oSEHand, "m_oPowerUpHand", Drawn("Tutorial_PowerUpHand", oInterface),
-			"m_oArrow", Anim(Drawn("Tutorial_Arrow", oInterface), "ArrowCircle").gameObject, "m_iNumOfEnemyDiedBeforeUpgradeT", 2, "m_fTimeForSkiptTutorial", 5f,
+			"m_oArrow", Anim(Drawn("Tutorial_Arrow", oInterface), "ArrowCircle").gameObject, "m_iNumOfEnemyDiedBeforeUpgradeT", 2, "m_fTimeForSkiptTutorial", 15f,
 			"m_fTimeBeforePowerUpTutorial", 3f, "m_fTimeBeforeCircleTutorial", 10f, "m_iWaveWhereStartTutorial", 1, "m_iRemovalTutStartWave", 3);
 	}
 

@@ -1,9 +1,9 @@
-// Stand-in for Application: an offline Android phone; scene loads go through the host at the end of the frame.
+// Stand-in for Application: an Android phone on a network (the services' stand-ins answer as with no account); scene loads go through the host at the end of the frame.
 using System;
 namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, WP8Player = 20, BlackBerryPlayer = 22 }
-	public enum NetworkReachability { NotReachable = 0 }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
 	public static class Application
 	{
@@ -11,7 +11,7 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isWebPlayer { get { return false; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int targetFrameRate { get; set; }
 		public static string loadedLevelName { get; internal set; }
 		public static int loadedLevel { get; internal set; }
