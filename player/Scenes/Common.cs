@@ -80,8 +80,13 @@ public static partial class Scenes
 		Add<BoxCollider>(oBase);
 		AdviceManager oAdvice = Add<AdviceManager>(oCommon, "m_oAdviceBase", oBase);
 		string[,] asBkgs = { { "Bkg", "" }, { "FuelBkg", "" }, { "NewBkg", "" }, { "PowerUpBkg", "_Wiki_PowerUp" }, { "WikiBkg", "_Wiki" } };
+		// Their clips last half a second: a service's answer comes 1 s after the request (PlayGameServicesAndroid.WaitBeforeCall), once the wait popup is in
 		for (int i = 0; i < asBkgs.GetLength(0); i++)
-			Set(oAdvice, "m_oAdvice" + asBkgs[i, 0], Anim(Obj("Advice" + asBkgs[i, 0], oBase), "GUI_AD_PopUp_In" + asBkgs[i, 1], "GUI_AD_PopUp_Out" + asBkgs[i, 1]).gameObject);
+		{
+			Animation oPopUp = Anim(Obj("Advice" + asBkgs[i, 0], oBase), "GUI_AD_PopUp_In" + asBkgs[i, 1], "GUI_AD_PopUp_Out" + asBkgs[i, 1]);
+			foreach (AnimationState o in oPopUp) oPopUp.GetClip(o.name).length = 0.5f;
+			Set(oAdvice, "m_oAdvice" + asBkgs[i, 0], oPopUp.gameObject);
+		}
 
 		sGUILabel oTitle = Label("Advice_Title", oBase), oSubTitle = Label("Advice_SubTitle", oBase), oMessage = Label("Advice_Message", oBase);
 		sGUIImage oImage = Add<sGUIImage>(Obj("Advice_Image", oBase));

@@ -1,6 +1,7 @@
 // The game scene (GameLevel): the managers of a match, the sleeping monster, the spawn points and their paths; and the level
 // backgrounds ("Bkg/<name>") that LevelsManager instantiates, which hold the rings with their slots and paths.
 // The world lies in the plane z = 0 round the monster at the origin, seen by a perspective "Main Camera" from z = -10.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,9 +9,9 @@ public static partial class Scenes
 {
 	public const int CircleLayer = 9, SlotLayer = 10, UbaldoLayer = 11;
 
-	// By level: the background of the first two (one ring) and of the third (two rings)
+	// The game's 24 levels (6 worlds of 4), of which the first three have their data: the first two with one ring, the others two
+	const int LevelCount = 24;
 	static readonly string[] s_asBackgrounds = { "World1_OneRing", "World1_TwoRings" };
-	static readonly string[] s_asLevelBackgrounds = { s_asBackgrounds[0], s_asBackgrounds[0], s_asBackgrounds[1] };
 
 	static void GameLevel()
 	{
@@ -35,7 +36,14 @@ public static partial class Scenes
 			"m_sndPlayerThirdLastHit", Snd("Ubaldo_ThirdLastHit"), "m_sndPlayerSecondLastHit", Snd("Ubaldo_SecondLastHit"), "m_sPlayerLastHit", "Sounds/Ubaldo_LastHit").gameObject);
 
 		GameObject oLevels = Obj("LevelsManager"), oVideo = Drawn("IntroVideo", null, 0f, 0f, -1f);
-		Add<LevelsManager>(oLevels, "m_asLevelBackgrounds", s_asLevelBackgrounds, "m_oAdviceManager", oAdvice, "m_oLevelLoader", oLoader,
+		string[] asBackgrounds = new string[LevelCount];
+		CirclesManager.LevelCircles[] aoLevels = new CirclesManager.LevelCircles[LevelCount];
+		for (int i = 0; i < LevelCount; i++)	// the rings register in entry 0 (one room for the first); the level's entry gets them
+		{
+			asBackgrounds[i] = s_asBackgrounds[i < 2 ? 0 : 1];
+			aoLevels[i] = new CirclesManager.LevelCircles { m_oLevelXML = Resources.Load("Levels/Levels_Data_" + i) as TextAsset, m_ascpCircles = new Circle[i == 0 ? 1 : 0] };
+		}
+		Add<LevelsManager>(oLevels, "m_asLevelBackgrounds", asBackgrounds, "m_oAdviceManager", oAdvice, "m_oLevelLoader", oLoader,
 			"m_oWaitingPlayLoop", Snd("WaitingPlayLoop"), "m_oIntroMusic", Snd("IntroMusic"), "m_oFinalWaveStartSound", Snd("FinalWaveStart"), "m_oIntroBellsAudio", Snd("IntroBells"),
 			"m_aoAudioSource", new[] { oLevels.AddComponent<AudioSource>(), oLevels.AddComponent<AudioSource>() }, "m_oEchoFilter", Add<AudioEchoFilter>(oLevels),
 			"m_oHighPassFilter", Add<AudioHighPassFilter>(oLevels), "m_oUbaldoAudioSource", oPlayer.GetComponent<AudioSource>(), "m_oVideoTarget", oVideo,
@@ -49,9 +57,6 @@ public static partial class Scenes
 		Add<BarrierManager>(oTowers, "m_iBarrierPoolNum", 5, "m_asBarrier_Prefab", s_asBarriers);
 		TowerManager oTowerManager = Add<TowerManager>(oTowers, "m_asTowerPrefabName", s_asTowers, "m_oAdviceManager", oAdvice, "m_oWiki", oCommon.GetComponent<Wiki>(),
 			"m_aoTowerColors", new[] { Color.white, Color.red, Color.green, new Color(0f, 1f, 1f), new Color(1f, 1f, 0f), Color.black, new Color(1f, 0f, 1f), Color.blue, new Color(0.5f, 0.5f, 0.5f) });
-		CirclesManager.LevelCircles[] aoLevels = new CirclesManager.LevelCircles[3];
-		for (int i = 0; i < aoLevels.Length; i++)	// the rings register in entry 0 (one room for the first); the level's entry gets them
-			aoLevels[i] = new CirclesManager.LevelCircles { m_oLevelXML = Resources.Load("Levels/Levels_Data_" + i) as TextAsset, m_ascpCircles = new Circle[i == 0 ? 1 : 0] };
 		Add<CirclesManager>(Obj("CirclesManager"), "m_aoLevelCircles", aoLevels, "m_oMovementPitchCurve", new AnimationCurve(new Keyframe(0f, 1.2f), new Keyframe(0.3f, 0.8f)));
 		SpecialElements(oGUICamera);
 		PowerUpManager oPowerUps = PowerUps(PowerUpScripts(oGUICamera));
@@ -62,7 +67,7 @@ public static partial class Scenes
 		Add<InGameCoinsManager>(Obj("InGameCoinsManager"), "m_sndCoinSpawn", Snd("CoinSpawn"), "m_sndCoinTouch", Snd("CoinTouch"));
 		Statistics();
 		Add<TacticalPauseEffect>(Obj("TacticalPauseEffect"));
-		Add<SFXManager>(Obj("SFXManager"));
+		SFX();
 
 		GameGUI();
 
@@ -74,7 +79,7 @@ public static partial class Scenes
 		Set(oPowerUps.GetPowerUp((int)PowerUpManager.ePowerUpType.GOODNIGHT).m_oPowerUp, "m_oLifeGUI", oLives);
 		GameObject oCombo = Obj("Ingame_Combo", GameObject.Find("Ingame_ComboCanvas"));
 		GameObject oComboImage = Drawn("Ingame_ComboImage", oCombo);
-		Add<ComboGUI>(oCombo, "m_oComboLabel", Add<sGUILabel>(Obj("Ingame_ComboLabel", oCombo)), "m_oComboImage", Add<sGUIImage>(oComboImage));
+		Add<ComboGUI>(oCombo, "m_oComboLabel", Add<sGUILabel>(Drawn("Ingame_ComboLabel", oCombo)), "m_oComboImage", Add<sGUIImage>(oComboImage));
 		Set(oCombos, "m_oComboPrefab", Add<sGUICanvas>(oCombo));
 	}
 
@@ -183,6 +188,21 @@ public static partial class Scenes
 		return ao;
 	}
 
+	// The particle effects, one template (tagged SFX) for each kind, that SFXManager pools
+	static void SFX()
+	{
+		GameObject o = Obj("SFXManager");
+		Add<SFXManager>(o);
+		foreach (SFXEnum e in Enum.GetValues(typeof(SFXEnum)))
+		{
+			if (e == SFXEnum.EMPTY) continue;
+			GameObject oEffect = Obj("SFX_" + e, o);
+			oEffect.tag = "SFX";
+			Add<ParticleSystem>(oEffect, "duration", 1f, "startLifetime", 0.5f);
+			Add<SFXData>(oEffect, "m_eEmitterType", e, "m_iEmitterCount", 4);
+		}
+	}
+
 	// The achievements' thresholds
 	static void Statistics()
 	{
@@ -216,9 +236,11 @@ public static partial class Scenes
 	}
 
 	// Ring i (the inner one first), between radii 0.5 + i and 1.5 + i: turned as Circle turns it (about the view axis, Euler(angle, 90, -90)),
-	// its collider on a patch of it; its slots (5 on the inner ring, 2 on the outer), each linked to its neighbours; four paths inwards
+	// its collider on a patch of it; its slots (5 on the inner ring, 2 on the outer), each linked to the next ones round; four paths inwards.
+	// Slot_1 and Slot_3, the tutorial's, and the outer ring's Slot_0 flank the paths by which the first spawn point's enemies come in.
 	static void Ring(GameObject oBackground, int i)
 	{
+		float[] afSlots = i == 0 ? new[] { 108f, 36f, 180f, 324f, 252f } : new[] { 20f, 200f };
 		float fRadius = 1f + i;
 		GameObject o = Obj("Circle_" + (i + 1), oBackground);
 		o.layer = CircleLayer;
@@ -226,17 +248,17 @@ public static partial class Scenes
 		Add<BoxCollider>(o, "center", new Vector3(0f, 0f, fRadius), "size", new Vector3(0.9f, 0.1f, 0.9f));
 		Add<SlotsManager>(o, "m_sndTowerCreation", Snd("TowerCreation"), "m_sndSlotTowerSelection", Snd("SlotSelection"), "m_sndTowerDestruction", Snd("TowerDestruction"),
 			"m_oSlotHitMask", (LayerMask)(1 << SlotLayer));
-		Slot[] aoSlots = new Slot[i == 0 ? 5 : 2];
+		Slot[] aoSlots = new Slot[afSlots.Length];
 		for (int s = 0; s < aoSlots.Length; s++)
 		{
-			GameObject oSlot = Point("Slot_" + s, o, fRadius, (i == 0 ? 36f : 90f) + 360f * s / aoSlots.Length, true);
+			GameObject oSlot = Point("Slot_" + s, o, fRadius, afSlots[s], true);
 			oSlot.layer = SlotLayer;
 			Add<MeshRenderer>(oSlot);
 			Add<BoxCollider>(oSlot, "size", new Vector3(0.4f, 0.1f, 0.4f));
 			aoSlots[s] = Add<Slot>(oSlot, "m_oBaseSlotTexture", new Texture { name = "Slot" }, "m_aoSlotTowerFrontTextures", Textures("TowerFront_", 4));
 		}
 		for (int s = 0; s < aoSlots.Length; s++)
-			Set(aoSlots[s], "m_aoSlotToLink", aoSlots.Length > 2 ? new[] { aoSlots[(s + 1) % aoSlots.Length], aoSlots[(s + aoSlots.Length - 1) % aoSlots.Length] } : new[] { aoSlots[1 - s] });
+			Set(aoSlots[s], "m_aoSlotToLink", Array.FindAll(aoSlots, o => o != aoSlots[s] && Mathf.Abs(Mathf.Repeat(afSlots[s] - afSlots[Array.IndexOf(aoSlots, o)] + 180f, 360f) - 180f) <= 361f / aoSlots.Length));
 		PathElement[] aoPaths = new PathElement[4];
 		for (int p = 0; p < aoPaths.Length; p++) aoPaths[p] = Path("Path_" + p, o, 90f * p, true, fRadius + 0.45f, fRadius, fRadius - 0.45f);
 		Add<Circle>(o, "m_iCircleIndex", i + 1, "m_oCircleMovementSound", Snd("CircleMovement"), "m_oLevelMusic", Snd("LevelMusic"), "m_oLevelFinalMusic", Snd("LevelFinalMusic"),

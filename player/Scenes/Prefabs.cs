@@ -1,11 +1,11 @@
-// The prefabs that the game scene loads with Resources.Load: "Towers/<name>" (towers, their projectiles and barriers),
-// "Enemies/<name>", "SpecialElements/<name>" and "InGameCoin", built as the prefab files held them.
+// The prefabs that the game scene loads with Resources.Load, built as the prefab files held them: "Towers/<name>" (towers,
+// their projectiles and barriers), "Enemies/<name>", "SpecialElements/<name>", "InGameCoin" and the level backgrounds "Bkg/<name>".
 using System;
 using UnityEngine;
 
 public static partial class Scenes
 {
-	public const int CoinLayer = 12, SELayer = 13;
+	public const int CoinLayer = 12, SELayer = 14;
 
 	// By TowerXMLManager.eTowerType: the tower's prefab and script, and the projectile it pools (none for radiant, laser and zapper)
 	static readonly string[] s_asTowers = { "Tower_Base", "Tower_Power", "Tower_Slowdown", "Tower_Ice", "Tower_Radiant", "Tower_Oil", "Tower_Missile", "Tower_Laser", "Tower_Zapper" };
@@ -33,6 +33,7 @@ public static partial class Scenes
 			UnityHost.RegisterPrefab("SpecialElements/" + e, () => SpecialElementPrefab(e));
 		}
 		UnityHost.RegisterPrefab("InGameCoin", InGameCoinPrefab);
+		UnityHost.RegisterAsset("Sounds/Ubaldo_LastHit", Snd("Ubaldo_LastHit"));	// GameManager's m_sPlayerLastHit
 		UnityHost.RegisterPrefab("Bkg/" + s_asBackgrounds[0], () => Background(1));
 		UnityHost.RegisterPrefab("Bkg/" + s_asBackgrounds[1], () => Background(2));
 	}

@@ -208,7 +208,7 @@ public class PowerUpLaunchGUI : HorizontalDynamicSlotGUI<PUInGameGUI> {
 		iTween.Stop(m_oSlotGUI_Canvas.transform.parent.gameObject);
 		m_aAnimatedHideHash["position"] = v3HideTimePosition;
 		iTween.MoveTo(m_oSlotGUI_Canvas.transform.parent.gameObject, m_aAnimatedHideHash);
-		m_oAnimTimer.Start(m_fTimeAnimation, base.Hide, true, true);
+		m_oAnimTimer.Start(m_fTimeAnimation, Hide, true, true);
 	}
 
 	private void AnimateShow(bool bJustButton) {

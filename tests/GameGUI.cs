@@ -1,0 +1,247 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class GameGUITests
+{
+	// Level iLevel's start menu, reached from Boot through the level menu, with these PlayerPrefs saved before the start
+	// besides the open level and the first two towers' cards and the tactical-pause and fast-forward tips already seen
+	static void Level(int iLevel, params object[] aoPrefs)
+	{
+		Level(iLevel, null, aoPrefs);
+	}
+
+	// ... with level iLevel's data changed by fData
+	static void Level(int iLevel, Func<string, string> fData, params object[] aoPrefs)
+	{
+		string sPrefs = BootTests.NewPrefsFile();
+		UnityHost.PlayerPrefsFile = sPrefs;
+		object[] aoAll = aoPrefs.Concat(new object[] { "LEVEL_" + iLevel, 1, "NewTowerAvailable_0", 1, "NewTowerAvailable_1", 1, "PauseTutorial", 1, "FastTutorial", 1 }).ToArray();
+		for (int i = 0; i < aoAll.Length; i += 2) PlayerPrefs.SetInt((string)aoAll[i], (int)aoAll[i + 1]);
+		PlayerPrefs.Save();
+		Host.Start(sPrefs, null);
+		if (fData != null)
+		{
+			TextAsset oData = new TextAsset { name = "Levels_Data_" + iLevel };
+			typeof(TextAsset).GetProperty("text").SetValue(oData, fData(File.ReadAllText(Path.Combine(UnityHost.ResourcesFolder, "Levels", oData.name + ".json"))));
+			UnityHost.RegisterAsset("Levels/Levels_Data_" + iLevel, oData);
+		}
+		UnityHost.Run(3f);
+		Do("tap MonsterFace_EyeCenter", "wait 2", "tap LevelButton_" + iLevel, "wait 4");
+	}
+
+	static void Do(params string[] asLines)
+	{
+		foreach (string s in asLines) Assert.True(Host.Execute(s), s);
+	}
+
+	static bool Shown(string sName)
+	{
+		return GameObject.Find(sName) != null;
+	}
+
+	static string State(FSM oMachine)
+	{
+		object oState = typeof(FSM).GetField("m_oCurrentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(oMachine);
+		return (string)oState.GetType().GetField("m_sStateName").GetValue(oState);
+	}
+
+	static int Money()
+	{
+		return StoreManager.Instance.m_oInMatchStore.Money;
+	}
+
+	// The shown buttons of a slot menu, by the type each shows
+	static T[] Shown<T>() where T : ElementBaseGUI
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+	}
+
+	static int[] Types<T>() where T : ElementBaseGUI
+	{
+		return Shown<T>().Select(o => o.GetElementType()).ToArray();
+	}
+
+	// A tap on one of the same-named buttons of a slot menu, as Host.Tap taps the first
+	static void Tap(Component oButton)
+	{
+		Vector2 v2Screen = Host.ScreenPoint(oButton.gameObject);
+		foreach (TouchPhase ePhase in new[] { TouchPhase.Began, TouchPhase.Ended })
+		{
+			Input.SetTouches(new Touch { fingerId = 0, position = v2Screen, phase = ePhase });
+			UnityHost.Step(Host.Frame);
+		}
+		Input.SetTouches();
+		UnityHost.Step(Host.Frame);
+	}
+
+	// The level end as the last wave beaten (or the last life lost) brings it
+	static void End()
+	{
+		GameManager.Instance.LevelFinished();
+		Do("wait 5");
+	}
+
+	[Fact]
+	public void TheStartMenuFillsAnExtraSlotWithAnOwnedTowerAndPlayZoomsToTheMatch()
+	{
+		Level(2, s => s.Replace("\"-lives\"", "\"-extraSlots\":\"1\",\"-lives\""), "TS_SLOWDOWN", 1);
+		Assert.Equal("StartMenu", State(MenuManager.Instance));
+		Assert.Equal(new[] { 0, 1, -1 }, Types<TowerStartGUI>());
+		Assert.Equal(-6f, Camera.main.transform.position.z, 3);
+
+		Tap(Shown<TowerStartGUI>()[2]);
+		Assert.Equal(new[] { 2, 3, 7 }, Types<SubTowerStartGUI>());	// the owned Slowdown, the premium Ice and Laser
+		Do("tap StartInterface_TowerSubSelectionButton", "wait 1");
+		Assert.False(Shown("StartInterface_TowerSubSelectionButton"));
+		Assert.Equal(new[] { 0, 1, 2 }, Types<TowerStartGUI>());
+
+		Do("tap StartInt_PlayButton", "wait 4");
+		Assert.Equal("Match", State(GameManager.Instance));
+		Assert.Equal("PlayGame", State(MenuManager.Instance));
+		Assert.False(Shown("StartInterface"));
+		Assert.True(Shown("Ingame_RealPauseButton") && Shown("Ingame_LivesLabel"));
+		Assert.Equal(-10f, Camera.main.transform.position.z, 3);
+		Assert.Equal(new[] { 0, 1, 2 }, StoreManager.Instance.m_oTowerStore.GetAvailableTowers());
+	}
+
+	[Fact]
+	public void ThePauseMenuContinuesRestartsTheLevelAndGoesBackToTheLevelMenu()
+	{
+		Level(1);
+		Do("tap StartInt_PlayButton", "wait 4", "tap Slot_0", "tap Ingame_TowerSelectionButton", "tap Ingame_RealPauseButton", "wait 1");
+		Assert.Equal("Pause", State(GameManager.Instance));
+		Assert.True(Shown("PauseInterface_ContinueButton") && !Shown("Ingame_RealPauseButton"));
+
+		Do("tap PauseInterface_ContinueButton", "wait 1");
+		Assert.Equal("Match", State(GameManager.Instance));
+		Assert.True(Shown("Ingame_RealPauseButton") && !Shown("PauseInterface"));
+
+		Do("tap Ingame_RealPauseButton", "wait 1", "tap PauseInterface_ReplayButton", "wait 2", "tap Advice_Button_YesOk", "wait 2");
+		Assert.Equal("WaitingLevelStart", State(GameManager.Instance));
+		Assert.True(Shown("StartInt_PlayButton") && !Shown("InGameInterface"));
+		Assert.Equal(150, Money());
+
+		Do("tap StartInt_PlayButton", "wait 4", "tap Ingame_RealPauseButton", "wait 1", "tap PauseInterface_MenuButton", "wait 2", "tap Advice_Button_YesOk", "wait 3");
+		Assert.Equal("MenuLevel", Application.loadedLevelName);
+		Assert.True(Shown("LevelButton_1"));
+	}
+
+	[Fact]
+	public void TacticalPauseAndFastForwardChangeThePace()
+	{
+		Level(2);
+		Do("tap StartInt_PlayButton", "wait 4", "tap Ingame_FastForwardButton");
+		Assert.Equal(4f, Time.timeScale);
+		Do("tap Ingame_FastForwardButton");
+		Assert.Equal(1f, Time.timeScale);
+
+		Do("tap Ingame_PauseButton", "wait 1");
+		Assert.True(GameManager.Instance.IsInTacticalPause());
+		Assert.Equal("TactialPause", State(GameManager.Instance));
+		Assert.False(Shown("Ingame_SkipToNextWave"));
+		Do("tap Ingame_PauseButton", "wait 3");
+		Assert.False(GameManager.Instance.IsInTacticalPause());
+		Assert.Equal("Match", State(GameManager.Instance));
+	}
+
+	[Fact]
+	public void AWonLevelShowsItsStarsAndScoreGivesTheFuelOpensTheNextLevelAndNextLoadsIt()
+	{
+		Level(1);
+		Do("tap StartInt_PlayButton", "wait 4");
+		PlayerBase.Instance.CurrentPlayerLives = 7;
+		End();
+		Assert.Equal("FinalMenu", State(MenuManager.Instance));
+		Assert.True(Shown("FinalInterface_Star_0") && Shown("FinalInterface_Star_1") && !Shown("FinalInterface_Star_2"));
+		int iFuel = GameManager.Instance.GetEndLevelRewardReference().GetFuelReward();
+		Assert.True(iFuel > 0);
+		Assert.Equal(iFuel.ToString(), GameObject.Find("FinalInterface_Score").GetComponent<sGUILabel>().text);
+		Assert.Equal(iFuel, PlayerPrefs.GetInt("Fuel"));
+		Assert.Equal(1, PlayerPrefs.GetInt("LEVEL_2"));
+		Assert.Equal(2, PlayerPrefs.GetInt("kLevelStars1"));
+		Assert.True(Shown("FinalInterface_NextLevelButton") && Shown("FinalInterface_ReplayButton") && Shown("FinalInterface_MenuButton"));
+
+		Do("tap FinalInterface_NextLevelButton", "wait 2", "tap Advice_Button_Confirm", "wait 3", "tap Advice_Button_Confirm", "wait 5");	// the Power tower and a power-up, opened by level 2
+		Assert.Equal("GameLevel", Application.loadedLevelName);
+		Assert.Equal(2, LevelsManager.Instance.GetCurrentLevel());
+		Assert.Equal("StartMenu", State(MenuManager.Instance));
+	}
+
+	[Fact]
+	public void ReplayFromTheFinalMenuRestartsTheLevelAndMenuGoesBackToTheLevelMenu()
+	{
+		Level(1, "TS_POWER", 1, "PowerUp_0", 1);	// nothing new for level 2 to open
+		Do("tap StartInt_PlayButton", "wait 4");
+		End();
+		Do("tap FinalInterface_ReplayButton", "wait 2", "tap Advice_Button_YesOk", "wait 3");
+		Assert.Equal("StartMenu", State(MenuManager.Instance));
+		Assert.Equal("WaitingLevelStart", State(GameManager.Instance));
+		Assert.False(Shown("FinalInterface"));
+		Assert.Equal(3, PlayerPrefs.GetInt("kLevelStars1"));
+
+		Do("tap StartInt_PlayButton", "wait 4");
+		End();
+		Do("tap FinalInterface_MenuButton", "wait 2", "tap Advice_Button_YesOk", "wait 4");
+		Assert.Equal("MenuLevel", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void LosingTheLastLifeShowsTheGameOverFaceWithOnlyReplayAndMenu()
+	{
+		Level(1);
+		Do("tap StartInt_PlayButton", "wait 4");
+		GameManager.Instance.EnemyReachCenter(-1);
+		Do("wait 2");
+		Assert.Equal("FinalMenu", State(MenuManager.Instance));
+		Assert.True(Shown("FinalInterface_GameOverFace") && !Shown("FinalInterface_Ubaldo") && !Shown("FinalInterface_Star_0"));
+		Assert.True(Shown("FinalInterface_ReplayButton") && Shown("FinalInterface_MenuButton") && !Shown("FinalInterface_NextLevelButton"));
+		Assert.Equal(0, PlayerPrefs.GetInt("LEVEL_2"));
+		Assert.Equal(0, PlayerPrefs.GetInt("kLevelStars1"));
+
+		Do("tap FinalInterface_ReplayButton", "wait 2", "tap Advice_Button_YesOk", "wait 3");
+		Assert.Equal("StartMenu", State(MenuManager.Instance));
+		Do("tap StartInt_PlayButton", "wait 4");
+		Assert.Equal(10, PlayerBase.Instance.CurrentPlayerLives);
+	}
+
+	[Fact]
+	public void TheRingBuildsWhatMoneyPaysForThenUpgradesAndSellsTheTower()
+	{
+		Level(1);
+		Do("tap StartInt_PlayButton", "wait 4", "tap Slot_0");
+		Assert.Equal(new[] { 0 }, Types<TowerInGameGUI>());
+		Assert.Equal("70", GameObject.Find("Ingame_TowerSelectionButton/Price").GetComponent<sGUILabel>().text);
+		Do("tap Ingame_TowerSelectionButton", "tap Slot_1", "tap Ingame_TowerSelectionButton");
+		Assert.Equal(10, Money());
+		Do("tap Slot_2", "tap Ingame_TowerSelectionButton");	// 70 wanted, 10 had
+		Assert.Equal(10, Money());
+		Assert.Null(GameObject.Find("Slot_2").GetComponent<Slot>().GetSlotTower());
+		StoreManager.Instance.m_oInMatchStore.EarnMoney(100);
+
+		Do("tap Slot_0");
+		Assert.Equal(new[] { 0, 999 }, Types<TowerInGameGUI>());	// sell the Basic tower, upgrade it
+		Tap(Shown<TowerInGameGUI>()[1]);
+		Do("wait 1");
+		Assert.Equal(60, Money());
+		Assert.Equal(0, GameObject.Find("Slot_0").GetComponent<Slot>().GetSlotTower().CurrentUpgrade);	// from -1, as built
+
+		Do("tap Slot_0", "tap Ingame_TowerSelectionButton");
+		Assert.True(Money() > 60);
+		Assert.Null(GameObject.Find("Slot_0").GetComponent<Slot>().GetSlotTower());
+	}
+
+	[Fact]
+	public void ASlotStillOpensTheRingOnceThePowerUpBarIsClosed()
+	{
+		Level(2, "PowerUp_0", 1, "PU_REWIND", 2);
+		Do("tap StartInt_PlayButton", "wait 8", "tap Ingame_PowerUpSelection_button", "wait 1");
+		Assert.True(Shown("IngameInterface_PowerUpSelectionButton"));
+		Do("tap Ingame_PowerUpSelection_button", "wait 1", "tap Slot_0");
+		Assert.False(Shown("IngameInterface_PowerUpSelectionButton"));
+		Assert.True(Shown("Ingame_TowerSelectionButton"));
+	}
+}
