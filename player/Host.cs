@@ -53,21 +53,39 @@ public static class Host
 		return oCamera.WorldToScreenPoint(v3World);
 	}
 
+	// An active object by name or path; "<name>#<n>" is the n-th active object of that name (buttons of a ring share one).
+	static GameObject Find(string sName)
+	{
+		string[] asParts = sName.Split('#');
+		GameObject oObject = asParts.Length == 1 ? GameObject.Find(sName) : null;
+		int iNth = asParts.Length == 2 ? int.Parse(asParts[1]) : 0;
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+		{
+			if (iNth > 0 && t.name == asParts[0] && t.gameObject.activeInHierarchy && --iNth == 0) oObject = t.gameObject;
+		}
+		if (oObject == null) Console.WriteLine("no active object " + sName);
+		return oObject;
+	}
+
 	public static bool Tap(string sName)
 	{
-		GameObject oObject = GameObject.Find(sName);
-		if (oObject == null) { Console.WriteLine("no active object " + sName); return true; }
+		GameObject oObject = Find(sName);
+		if (oObject != null) Tap(oObject);
+		return true;
+	}
+
+	public static void Tap(GameObject oObject)
+	{
 		Vector2 v2Screen = ScreenPoint(oObject);
 		Touch(v2Screen, TouchPhase.Began);
 		Touch(v2Screen, TouchPhase.Ended);
 		Release();
-		return true;
 	}
 
 	public static bool Drag(string sName, float fDX, float fDY)
 	{
-		GameObject oObject = GameObject.Find(sName);
-		if (oObject == null) { Console.WriteLine("no active object " + sName); return true; }
+		GameObject oObject = Find(sName);
+		if (oObject == null) return true;
 		Vector2 v2Start = ScreenPoint(oObject);
 		Touch(v2Start, TouchPhase.Began);
 		const int kiSteps = 10;

@@ -65,19 +65,6 @@ public class GameGUITests
 		return Shown<T>().Select(o => o.GetElementType()).ToArray();
 	}
 
-	// A tap on one of the same-named buttons of a slot menu, as Host.Tap taps the first
-	static void Tap(Component oButton)
-	{
-		Vector2 v2Screen = Host.ScreenPoint(oButton.gameObject);
-		foreach (TouchPhase ePhase in new[] { TouchPhase.Began, TouchPhase.Ended })
-		{
-			Input.SetTouches(new Touch { fingerId = 0, position = v2Screen, phase = ePhase });
-			UnityHost.Step(Host.Frame);
-		}
-		Input.SetTouches();
-		UnityHost.Step(Host.Frame);
-	}
-
 	// The level end as the last wave beaten (or the last life lost) brings it
 	static void End()
 	{
@@ -93,7 +80,7 @@ public class GameGUITests
 		Assert.Equal(new[] { 0, 1, -1 }, Types<TowerStartGUI>());
 		Assert.Equal(-6f, Camera.main.transform.position.z, 3);
 
-		Tap(Shown<TowerStartGUI>()[2]);
+		Host.Tap(Shown<TowerStartGUI>()[2].gameObject);
 		Assert.Equal(new[] { 2, 3, 7 }, Types<SubTowerStartGUI>());	// the owned Slowdown, the premium Ice and Laser
 		Do("tap StartInterface_TowerSubSelectionButton", "wait 1");
 		Assert.False(Shown("StartInterface_TowerSubSelectionButton"));
@@ -224,7 +211,7 @@ public class GameGUITests
 
 		Do("tap Slot_0");
 		Assert.Equal(new[] { 0, 999 }, Types<TowerInGameGUI>());	// sell the Basic tower, upgrade it
-		Tap(Shown<TowerInGameGUI>()[1]);
+		Host.Tap(Shown<TowerInGameGUI>()[1].gameObject);
 		Do("wait 1");
 		Assert.Equal(60, Money());
 		Assert.Equal(0, GameObject.Find("Slot_0").GetComponent<Slot>().GetSlotTower().CurrentUpgrade);	// from -1, as built

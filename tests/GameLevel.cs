@@ -39,16 +39,9 @@ public class GameLevelTests
 		return UnityEngine.Object.FindObjectsOfType(typeof(TowerInGameGUI)).Cast<TowerInGameGUI>().First(o => o.GetElementType() == iType).gameObject;
 	}
 
-	// A tap on one object (the ring's buttons share a name)
 	static void TapAt(GameObject o)
 	{
-		Vector2 v2Screen = Host.ScreenPoint(o);
-		foreach (TouchPhase e in new[] { TouchPhase.Began, TouchPhase.Ended })
-		{
-			Input.SetTouches(new Touch { position = v2Screen, phase = e });
-			UnityHost.Step(Host.Frame);
-		}
-		Input.SetTouches();
+		Host.Tap(o);
 		UnityHost.Run(0.5f);
 	}
 
