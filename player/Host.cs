@@ -1,5 +1,5 @@
 // The host's part: registers the scenes and prefabs, starts Boot, and plays the typed commands as the phone's
-// screen: tap <object>, drag <object> <dx> <dy>, wait <seconds>, back, pref <key>, quit.
+// screen: tap <object>, drag <object> <dx> <dy>, wait <seconds>, back, read <object>, pref <key>, quit.
 using System;
 using System.Globalization;
 using System.IO;
@@ -29,6 +29,7 @@ public static class Host
 			case "tap": return asWords.Length > 1 && Tap(asWords[1]);
 			case "drag": return asWords.Length > 3 && Drag(asWords[1], Number(asWords, 2, 0f), Number(asWords, 3, 0f));
 			case "back": Back(); return true;
+			case "read": Read(asWords[1]); return true;
 			case "pref": Console.WriteLine(asWords[1] + " = " + (PlayerPrefs.HasKey(asWords[1]) ? PlayerPrefs.GetString(asWords[1], PlayerPrefs.GetInt(asWords[1]).ToString()) : "(none)")); return true;
 			case "quit": Application.Quit(); return true;
 		}
@@ -80,6 +81,14 @@ public static class Host
 		Touch(v2Screen, TouchPhase.Began);
 		Touch(v2Screen, TouchPhase.Ended);
 		Release();
+	}
+
+	// What the screen shows of an object: its label's text, or that it is shown.
+	static void Read(string sName)
+	{
+		GameObject oObject = Find(sName);
+		sGUILabel oLabel = oObject != null ? oObject.GetComponentInChildren<sGUILabel>() : null;
+		if (oObject != null) Console.WriteLine(sName + ": " + (oLabel != null ? oLabel.text : "shown"));
 	}
 
 	public static bool Drag(string sName, float fDX, float fDY)
