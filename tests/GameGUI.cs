@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -11,24 +9,12 @@ public class GameGUITests
 	// besides the open level and the first two towers' cards and the tactical-pause and fast-forward tips already seen
 	static void Level(int iLevel, params object[] aoPrefs)
 	{
-		Level(iLevel, null, aoPrefs);
-	}
-
-	// ... with level iLevel's data changed by fData
-	static void Level(int iLevel, Func<string, string> fData, params object[] aoPrefs)
-	{
 		string sPrefs = BootTests.NewPrefsFile();
 		UnityHost.PlayerPrefsFile = sPrefs;
 		object[] aoAll = aoPrefs.Concat(new object[] { "LEVEL_" + iLevel, 1, "NewTowerAvailable_0", 1, "NewTowerAvailable_1", 1, "PauseTutorial", 1, "FastTutorial", 1 }).ToArray();
 		for (int i = 0; i < aoAll.Length; i += 2) PlayerPrefs.SetInt((string)aoAll[i], (int)aoAll[i + 1]);
 		PlayerPrefs.Save();
 		Host.Start(sPrefs, null);
-		if (fData != null)
-		{
-			TextAsset oData = new TextAsset { name = "Levels_Data_" + iLevel };
-			typeof(TextAsset).GetProperty("text").SetValue(oData, fData(File.ReadAllText(Path.Combine(UnityHost.ResourcesFolder, "Levels", oData.name + ".json"))));
-			UnityHost.RegisterAsset("Levels/Levels_Data_" + iLevel, oData);
-		}
 		UnityHost.Run(3f);
 		Do("tap MonsterFace_EyeCenter", "wait 2", "tap LevelButton_" + iLevel, "wait 4");
 	}
@@ -75,16 +61,16 @@ public class GameGUITests
 	[Fact]
 	public void TheStartMenuFillsAnExtraSlotWithAnOwnedTowerAndPlayZoomsToTheMatch()
 	{
-		Level(2, s => s.Replace("\"-lives\"", "\"-extraSlots\":\"1\",\"-lives\""), "TS_SLOWDOWN", 1);
+		Level(3, "TS_SLOWDOWN", 1, "NewTowerAvailable_6", 1);	// level 3 has an extra slot
 		Assert.Equal("StartMenu", State(MenuManager.Instance));
-		Assert.Equal(new[] { 0, 1, -1 }, Types<TowerStartGUI>());
+		Assert.Equal(new[] { 0, 1, 6, -1 }, Types<TowerStartGUI>());
 		Assert.Equal(-6f, Camera.main.transform.position.z, 3);
 
-		Host.Tap(Shown<TowerStartGUI>()[2].gameObject);
+		Host.Tap(Shown<TowerStartGUI>()[3].gameObject);
 		Assert.Equal(new[] { 2, 3, 7 }, Types<SubTowerStartGUI>());	// the owned Slowdown, the premium Ice and Laser
 		Do("tap StartInterface_TowerSubSelectionButton", "wait 1");
 		Assert.False(Shown("StartInterface_TowerSubSelectionButton"));
-		Assert.Equal(new[] { 0, 1, 2 }, Types<TowerStartGUI>());
+		Assert.Equal(new[] { 0, 1, 6, 2 }, Types<TowerStartGUI>());
 
 		Do("tap StartInt_PlayButton", "wait 4");
 		Assert.Equal("Match", State(GameManager.Instance));
@@ -92,7 +78,7 @@ public class GameGUITests
 		Assert.False(Shown("StartInterface"));
 		Assert.True(Shown("Ingame_RealPauseButton") && Shown("Ingame_LivesLabel"));
 		Assert.Equal(-10f, Camera.main.transform.position.z, 3);
-		Assert.Equal(new[] { 0, 1, 2 }, StoreManager.Instance.m_oTowerStore.GetAvailableTowers());
+		Assert.Equal(new[] { 0, 1, 6, 2 }, StoreManager.Instance.m_oTowerStore.GetAvailableTowers());
 	}
 
 	[Fact]

@@ -54,7 +54,7 @@ public static partial class Scenes
 		};
 		InGameGUI oInGameGUI = Add<InGameGUI>(oGUI);
 		GameTowerRing(oGUI, oHUD);
-		GameLauncher(oGUI, oHUD, oInGameGUI);
+		GameLauncher(oGUI, oLauncher, oInGameGUI);
 		return Add<InGameGUI>(oGUI, "m_oInGameGUI", oHUD, "m_aoInGameButtons", new[] { oRealPause, oPause, oFastForward }, "m_aoPauseButtons", aoPauseButtons,
 			"m_oBackgroundInGame", oBackground, "m_oPowerUpLauncherButton", oLauncher, "m_oPauseInterface", oPauseMenu, "m_oPauseButton", oPause,
 			"m_oFastForwardButton", oFastForward, "m_oComboCanvas", oCombo, "m_oSkipNextWave", oSkip, "m_oRealPauseButton", oRealPause,
@@ -88,10 +88,11 @@ public static partial class Scenes
 			"m_stexDisabledUpgradeButton", "GUI/InGame/UpgradeButtonDisabled", "m_stexDisabledButton", "GUI/InGame/SellButton");
 	}
 
-	// The bar of power-ups to launch, sliding up from the bottom (its canvas's parent moves)
-	static void GameLauncher(GameObject oGUI, GameObject oHUD, InGameGUI oInGameGUI)
+	// The bar of power-ups to launch, sliding up from the bottom (its canvas's parent moves); under the launcher button, which InGameGUI
+	// hides and shows with it ("the PowerUp button and its panel")
+	static void GameLauncher(GameObject oGUI, GameObject oLauncher, InGameGUI oInGameGUI)
 	{
-		GameObject oCanvas = Obj("Ingame_PowerUpCanvas", Obj("Ingame_PowerUpSelection", oHUD, 0f, -4.3f));
+		GameObject oCanvas = Obj("Ingame_PowerUpCanvas", Obj("Ingame_PowerUpSelection", oLauncher, -5.4f, 0f));
 		GameObject oButton = GuiButton("IngameInterface_PowerUpSelectionButton", oCanvas, 0f, 0f, "PowerUpManager");
 		Add<PowerUpLaunchGUI>(oGUI, "m_oSlotGUI_Prefab", Add<PUInGameGUI>(oButton, "m_oElementImage", Add<sGUIImage>(oButton), "m_oPUNum", Label("Num", oButton)),
 			"m_oSlotGUI_Canvas", Add<sGUICanvas>(oCanvas), "m_fXDistanceBetweenSlots", 0.25f, "m_oImageJoint", Drawn("Ingame_PowerUpJoint", oCanvas),

@@ -9,7 +9,7 @@ public static partial class Scenes
 {
 	public const int CircleLayer = 9, SlotLayer = 10, UbaldoLayer = 11;
 
-	// The game's 24 levels (6 worlds of 4), of which the first three have their data: the first two with one ring, the others two
+	// The game's 24 levels (6 worlds of 4), of which world 1's four have their data: the first two with one ring, the others two
 	const int LevelCount = 24;
 	static readonly string[] s_asBackgrounds = { "World1_OneRing", "World1_TwoRings" };
 
@@ -104,13 +104,14 @@ public static partial class Scenes
 			"m_oUbaldoLayer", (LayerMask)(1 << UbaldoLayer));
 	}
 
-	// The tutorial's own GUI: a panel with its text, the hands that point at a slot, a special element or the power-up button, the ring's arrow
+	// The tutorial's own GUI: a panel with its text and skip button, the hands that point at a slot, a special element or the power-up button,
+	// the ring's arrow. It lies under SGUI_Common, whose Actions_Common gets the skip button's taps.
 	static InGameTutorial Tutorial(Camera oGUICamera)
 	{
-		GameObject o = Obj("InGameTutorial");
-		o.layer = GUILayer;
+		GameObject o = Obj("InGameTutorial", GameObject.Find("SGUI_Common"));
 		GameObject oInterface = Obj("Tutorial_Interface", o), oPanel = Obj("Tutorial_PanelInfo", oInterface, 0f, 3.5f);
 		Anim(oPanel, "GUI_TU_PopUp_In", "GUI_TU_PopUp_Out");
+		Btn("Tutorial_SkipButton", oPanel, 5f, 0f, "InGameTutorial");
 		GameObject oSlotHand = Drawn("Tutorial_SlotHand", oInterface), oSEHand = Drawn("Tutorial_SpecialElementHand", oInterface);
 		Add<BoxCollider>(oSlotHand);
 		FrameAnims(oSlotHand);
@@ -132,7 +133,8 @@ public static partial class Scenes
 		}
 	}
 
-	// The enemy list, in eEnemyType order with the ids that the level files spawn; the bosses' own paths
+	// The enemy list, in eEnemyType order with the ids that the level files spawn; the bosses' own paths. A ghost's path runs from
+	// its spawn point through the rings to just before the monster, where DisappearEnemyMovement puts it back at its distance.
 	static void Enemies()
 	{
 		int[] aiIDs = { 0, 1, 2, 3, 4, 5, 6, 7, 9, 10, 11, 12, 14, 19, 20, 22, 27, 28, 29, 30, 31, 32, 33, 34, 35, 36 };
@@ -140,12 +142,12 @@ public static partial class Scenes
 		for (int i = 0; i < aiIDs.Length; i++)
 		{
 			EnemyManager.eEnemyType e = (EnemyManager.eEnemyType)i;
-			bool bBoss = e.ToString().Contains("BOSS");
+			bool bBoss = e.ToString().Contains("BOSS") && e != EnemyManager.eEnemyType.SPLITBOSS_3 && e != EnemyManager.eEnemyType.SPLITBOSS_4;	// a split boss's quarters and eighths come four and eight at once
 			aoEnemies.Add(new EnemyManager.Enemy { m_eType = e, m_iID = aiIDs[i], m_sEnemyPrefabName = "Enm_" + e, m_iPoolSize = bBoss ? 3 : 12 });
 		}
 		GameObject o = Obj("EnemyManager");
 		Add<EnemyManager>(o, "m_fDelayTimeForAppear", 1f, "m_aoEnemies", aoEnemies, "m_afLevelMaxOffset", new[] { 0.05f, 0.05f, 0.05f },
-			"m_aoGhostPathElements", new[] { Path("GhostPath_0", o, 0f, false, 4f, 2.7f), Path("GhostPath_1", o, 36f, false, 4f, 2.7f) },
+			"m_aoGhostPathElements", new[] { Path("GhostPath_0", o, 0f, false, 4f, 0.3f), Path("GhostPath_1", o, 36f, false, 4f, 0.3f) },
 			"m_aoGeneratorPathElements", new[] { Path("GeneratorPath_0", o, 180f, false, 4f, 2.7f), Path("GeneratorPath_1", o, 180f, false, 2.7f, 2.6f) },
 			"m_oInhibitorPathElement", Path("InhibitorPath", o, 90f, false, 4f, 2.7f));
 	}
@@ -220,16 +222,20 @@ public static partial class Scenes
 
 	#region Backgrounds
 
-	// A level background: its rings, and where split bosses' pieces land on them
+	// A level background: its rings, and where split bosses' pieces land on them: an entry for each piece that splits in a match
+	// (GetSplit gives each once): a boss of the first size, its two halves, their four; each entry's two halves land on opposite paths.
 	static GameObject Background(int iRings)
 	{
 		GameObject o = Obj(s_asBackgrounds[iRings - 1]);
 		for (int i = 0; i < iRings; i++) Ring(o, i);
-		SplitTransformations.Split[] aoSplits = new SplitTransformations.Split[3];
+		int[] aiSizes = { 0, 1, 1, 2, 2, 2, 2 };
+		SplitTransformations.Split[] aoSplits = new SplitTransformations.Split[aiSizes.Length];
 		for (int i = 0; i < aoSplits.Length; i++)
 		{
-			aoSplits[i] = new SplitTransformations.Split { m_aoNextSplitEnemies_Circle = new int[2], m_aoNextSplitEnemies_PathElement = new[] { 0, 2 }, m_aoNextSplitEnemies_PointOnPath = new[] { "P1", "P1" } };
-			Set(aoSplits[i], "m_eSplitType", EnemyManager.eEnemyType.SPLITBOSS_1 + i);
+			int iCircle = aiSizes[i] < 2 ? iRings - 1 : 0;
+			aoSplits[i] = new SplitTransformations.Split { m_aoNextSplitEnemies_Circle = new[] { iCircle, iCircle }, m_aoNextSplitEnemies_PathElement = new[] { i % 2, i % 2 + 2 },
+				m_aoNextSplitEnemies_PointOnPath = new[] { "P" + i / 3 % 2, "P" + i / 3 % 2 } };
+			Set(aoSplits[i], "m_eSplitType", EnemyManager.eEnemyType.SPLITBOSS_1 + aiSizes[i]);
 		}
 		Add<SplitTransformations>(Obj("SplitTransformations", o), "m_aoSplit", aoSplits);
 		return o;
@@ -244,7 +250,6 @@ public static partial class Scenes
 		float fRadius = 1f + i;
 		GameObject o = Obj("Circle_" + (i + 1), oBackground);
 		o.layer = CircleLayer;
-		o.transform.localRotation = Quaternion.Euler(0f, 90f, -90f);
 		Add<BoxCollider>(o, "center", new Vector3(0f, 0f, fRadius), "size", new Vector3(0.9f, 0.1f, 0.9f));
 		Add<SlotsManager>(o, "m_sndTowerCreation", Snd("TowerCreation"), "m_sndSlotTowerSelection", Snd("SlotSelection"), "m_sndTowerDestruction", Snd("TowerDestruction"),
 			"m_oSlotHitMask", (LayerMask)(1 << SlotLayer));
@@ -261,6 +266,7 @@ public static partial class Scenes
 			Set(aoSlots[s], "m_aoSlotToLink", Array.FindAll(aoSlots, o => o != aoSlots[s] && Mathf.Abs(Mathf.Repeat(afSlots[s] - afSlots[Array.IndexOf(aoSlots, o)] + 180f, 360f) - 180f) <= 361f / aoSlots.Length));
 		PathElement[] aoPaths = new PathElement[4];
 		for (int p = 0; p < aoPaths.Length; p++) aoPaths[p] = Path("Path_" + p, o, 90f * p, true, fRadius + 0.45f, fRadius, fRadius - 0.45f);
+		o.transform.localRotation = Quaternion.Euler(0f, 90f, -90f);	// turned once built, so that its slots and paths (P0.. under Path_n) turn with it
 		Add<Circle>(o, "m_iCircleIndex", i + 1, "m_oCircleMovementSound", Snd("CircleMovement"), "m_oLevelMusic", Snd("LevelMusic"), "m_oLevelFinalMusic", Snd("LevelFinalMusic"),
 			"m_aoPathElements", aoPaths);
 	}

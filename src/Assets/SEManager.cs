@@ -408,7 +408,7 @@ public class SEManager : Singleton<SEManager>
 	private void UnPauseOnlySEManager()
 	{
 		UnPauseTutorial();
-		if (m_bPaused && !m_bPausedForTutorial)
+		if (!m_bPaused && !m_bPausedForTutorial)
 		{
 			m_bPausedForTacticalPause = false;
 			if (m_bIsActive)

@@ -418,7 +418,7 @@ public class GameManager : FSM
                 // unlock the PowerUp
                 Singleton<PowerUpManager>.Instance.SetPowerUpAvailable(aiPowerUps[i]);
                 // add 1 free power up for each newly unlocked power up
-                string sKey = m_ksFirstPowerUp + "_" + i;
+                string sKey = m_ksFirstPowerUp + "_" + aiPowerUps[i];
                 if ( PlayerPrefs.GetString( sKey, "Yes" ) == "Yes" )
                 {
                     PlayerPrefs.SetString( sKey, "No" );

@@ -841,11 +841,11 @@ public class Statistics : MonoBehaviour
         {
             AchievementManager.SetAchievementDone(AchievementType.STARS1);
         }
-        else if (m_iStars >= m_iStarsTwo)
+        if (m_iStars >= m_iStarsTwo)
         {
             AchievementManager.SetAchievementDone(AchievementType.STARS2);
         }
-        else if (m_iStars >= m_iStarsThree)
+        if (m_iStars >= m_iStarsThree)
         {
             AchievementManager.SetAchievementDone(AchievementType.STARS3);
         }

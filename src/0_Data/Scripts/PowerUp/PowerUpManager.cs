@@ -225,6 +225,7 @@ public class PowerUpManager : Singleton<PowerUpManager>
 	public void MatchStarted()
 	{
 		m_aoUsedPowerUps.Clear();
+		m_bPowerUpLaunched = false;
 		m_aiJustAvailablePowerUps.Clear();
 	}
 	

@@ -141,7 +141,7 @@ public class RewindPowerUp : BasePowerUp
 			for (int j = 0; j < aoSlotTemp.Count; j++)
 			{
 				BaseTower oTower = aoSlotTemp[j].GetSlotTower();
-				if (oTower != null)
+				if (oTower != null || m_oPlayWaveStatistic.GetTowerSlot(i, j) != null)
 				{
 					PlayWaveStatistics.TowerSlot oTowerSlot = m_oPlayWaveStatistic.GetTowerSlot(i, j);
 					if (oTowerSlot == null)
@@ -150,7 +150,7 @@ public class RewindPowerUp : BasePowerUp
 						aoSlotTemp[j].Reset();
 						aoSlotTemp[j].Show();
 					}
-					else if ((int)oTower.eTowerType == oTowerSlot.m_iType)
+					else if (oTower != null && (int)oTower.eTowerType == oTowerSlot.m_iType)
 					{
 						if (oTower.CurrentUpgrade != oTowerSlot.m_iUpgrade)
 						{
@@ -159,10 +159,11 @@ public class RewindPowerUp : BasePowerUp
 					}
 					else
 					{
-						oTower.Deactivate();
+						if (oTower != null) oTower.Deactivate();
 						aoSlotTemp[j].Reset();
 						aoSlotTemp[j].Show();
 
+						StoreManager.Instance.m_oInMatchStore.Money += TowerManager.Instance.GetCreationTowerCost(oTowerSlot.m_iType);
 						BaseTower oNewTower = TowerManager.Instance.GetNewTower(oTowerSlot.m_iType);
 						aoSlotTemp[j].SetTowerOnSlot(oNewTower);
 						oNewTower.ForceUpgrade(oTowerSlot.m_iUpgrade);

@@ -77,7 +77,7 @@ public class ComboManager : Singleton<ComboManager>
     }
 
     public void SetComboMatch(Dictionary<string, int> dicComboCounter) {
-        m_dicComboCounter = dicComboCounter;
+        m_dicComboCounter = new Dictionary<string, int>(dicComboCounter);
     }
 
     void StartMatch()

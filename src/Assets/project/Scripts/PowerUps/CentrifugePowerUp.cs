@@ -178,6 +178,7 @@ public class CentrifugePowerUp : BasePowerUp
                 oEnemyToKill.EnemyHitForDamage(fDamageForKilling, true, true, TowerXMLManager.eTowerType.BASE, true);
             }
             m_aoEnemiesToKill.Remove(oEnemyToKill);
+            m_fRotationTimeElapsed -= m_fTimeToKill;
         }
 	}	
 	#endregion

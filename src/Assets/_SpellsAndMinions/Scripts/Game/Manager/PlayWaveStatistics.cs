@@ -14,7 +14,7 @@ public class PlayWaveStatistics
     {
         m_iWave = iWave;
         m_iLife = PlayerBase.Instance.CurrentPlayerLives;
-        m_dicComboCounter = ComboManager.Instance.GetComboMatch();
+        m_dicComboCounter = new Dictionary<string, int>(ComboManager.Instance.GetComboMatch());
         m_iCoins = StoreManager.Instance.m_oInMatchStore.Money;
 
         int iLevel = LevelsManager.Instance.GetCurrentLevel();
