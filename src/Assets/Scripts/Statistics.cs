@@ -700,7 +700,7 @@ public class Statistics : MonoBehaviour
         {
             for (uint iType = 0; iType < m_kiNumOnlyOrNoTowerAch; ++iType)
             {
-                if (m_aiCountTowerBuild[iType] != 0 && LevelsManager.Instance.GetCurrentLevel() == 0 && iType != 0)
+                if (m_aiCountTowerBuild[iType] != 0 && LevelsManager.Instance.GetCurrentLevel() != 0 && iType != 0)
                 {//Only this tower was built
                     ++m_aiOnlyOrNoTower[iType];
                 }
