@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class EnemiesTests
 {
@@ -12,26 +13,7 @@ public class EnemiesTests
 	// From Boot to level iLevel's start menu, on a phone with these first-time cards and tips already seen
 	static void Level(int iLevel, params string[] asSeen)
 	{
-		string sPrefs = BootTests.NewPrefsFile();
-		UnityHost.PlayerPrefsFile = sPrefs;
-		foreach (string s in asSeen) PlayerPrefs.SetInt(s, 1);
-		PlayerPrefs.SetInt("SelectedLevel", iLevel);
-		PlayerPrefs.Save();
-		Host.Start(sPrefs, null);
-		UnityHost.Run(3f);
-		UnityHost.LoadLevel("GameLevel");
-		UnityHost.Run(2f);
-	}
-
-	static void Do(params string[] asLines)
-	{
-		foreach (string s in asLines) Assert.True(Host.Execute(s), s);
-	}
-
-	static void RunUntil(Func<bool> bDone, float fMax, [System.Runtime.CompilerServices.CallerLineNumber] int iLine = 0)
-	{
-		for (float f = 0f; f < fMax && !bDone(); f += Host.Frame) UnityHost.Step(Host.Frame);
-		Assert.True(bDone(), "line " + iLine);
+		Play.Level(iLevel, Seen(asSeen));
 	}
 
 	static object Field(object o, string sField)

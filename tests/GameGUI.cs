@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class GameGUITests
 {
@@ -9,24 +10,8 @@ public class GameGUITests
 	// besides the open level and the first two towers' cards and the tactical-pause and fast-forward tips already seen
 	static void Level(int iLevel, params object[] aoPrefs)
 	{
-		string sPrefs = BootTests.NewPrefsFile();
-		UnityHost.PlayerPrefsFile = sPrefs;
-		object[] aoAll = aoPrefs.Concat(new object[] { "LEVEL_" + iLevel, 1, "NewTowerAvailable_0", 1, "NewTowerAvailable_1", 1, "PauseTutorial", 1, "FastTutorial", 1 }).ToArray();
-		for (int i = 0; i < aoAll.Length; i += 2) PlayerPrefs.SetInt((string)aoAll[i], (int)aoAll[i + 1]);
-		PlayerPrefs.Save();
-		Host.Start(sPrefs, null);
-		UnityHost.Run(3f);
+		Start(aoPrefs.Concat(new object[] { "LEVEL_" + iLevel, 1 }).Concat(Seen("NewTowerAvailable_0", "NewTowerAvailable_1", "PauseTutorial", "FastTutorial")).ToArray());
 		Do("tap MonsterFace_EyeCenter", "wait 2", "tap LevelButton_" + iLevel, "wait 4");
-	}
-
-	static void Do(params string[] asLines)
-	{
-		foreach (string s in asLines) Assert.True(Host.Execute(s), s);
-	}
-
-	static bool Shown(string sName)
-	{
-		return GameObject.Find(sName) != null;
 	}
 
 	static string State(FSM oMachine)
@@ -41,14 +26,14 @@ public class GameGUITests
 	}
 
 	// The shown buttons of a slot menu, by the type each shows
-	static T[] Shown<T>() where T : ElementBaseGUI
+	static T[] ShownOf<T>() where T : ElementBaseGUI
 	{
 		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 	}
 
 	static int[] Types<T>() where T : ElementBaseGUI
 	{
-		return Shown<T>().Select(o => o.GetElementType()).ToArray();
+		return ShownOf<T>().Select(o => o.GetElementType()).ToArray();
 	}
 
 	// The level end as the last wave beaten (or the last life lost) brings it
@@ -66,7 +51,7 @@ public class GameGUITests
 		Assert.Equal(new[] { 0, 1, 6, -1 }, Types<TowerStartGUI>());
 		Assert.Equal(-6f, Camera.main.transform.position.z, 3);
 
-		Host.Tap(Shown<TowerStartGUI>()[3].gameObject);
+		Host.Tap(ShownOf<TowerStartGUI>()[3].gameObject);
 		Assert.Equal(new[] { 2, 3, 7 }, Types<SubTowerStartGUI>());	// the owned Slowdown, the premium Ice and Laser
 		Do("tap StartInterface_TowerSubSelectionButton", "wait 1");
 		Assert.False(Shown("StartInterface_TowerSubSelectionButton"));
@@ -197,7 +182,7 @@ public class GameGUITests
 
 		Do("tap Slot_0");
 		Assert.Equal(new[] { 0, 999 }, Types<TowerInGameGUI>());	// sell the Basic tower, upgrade it
-		Host.Tap(Shown<TowerInGameGUI>()[1].gameObject);
+		Host.Tap(ShownOf<TowerInGameGUI>()[1].gameObject);
 		Do("wait 1");
 		Assert.Equal(60, Money());
 		Assert.Equal(0, GameObject.Find("Slot_0").GetComponent<Slot>().GetSlotTower().CurrentUpgrade);	// from -1, as built

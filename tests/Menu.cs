@@ -4,30 +4,10 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class MenuTests
 {
-	// A first start (Boot, then the main menu) with these PlayerPrefs saved before it
-	static void Start(params object[] aoPrefs)
-	{
-		string sPrefs = BootTests.NewPrefsFile();
-		UnityHost.PlayerPrefsFile = sPrefs;
-		for (int i = 0; i < aoPrefs.Length; i += 2) PlayerPrefs.SetInt((string)aoPrefs[i], (int)aoPrefs[i + 1]);
-		PlayerPrefs.Save();
-		Host.Start(sPrefs, null);
-		UnityHost.Run(3f);
-	}
-
-	static void Do(params string[] asLines)
-	{
-		foreach (string s in asLines) Assert.True(Host.Execute(s), s);
-	}
-
-	static bool Shown(string sName)
-	{
-		return GameObject.Find(sName) != null;
-	}
-
 	static string Text(string sLabel)
 	{
 		return GameObject.Find(sLabel).GetComponent<sGUILabel>().text;

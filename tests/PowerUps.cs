@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class PowerUpsTests
 {
@@ -52,17 +53,6 @@ public class PowerUpsTests
 		Do("tap StartInt_PlayButton", "wait 3", "tap Circle_1/Slot_1", "wait 0.5");
 		TapRing(0);
 		RunUntil(() => EnemyManager.Instance.GetActiveEnemies().Count(o => Ring(o) == 2) >= 3, 40f);
-	}
-
-	static void Do(params string[] asLines)
-	{
-		foreach (string s in asLines) Assert.True(Host.Execute(s), s);
-	}
-
-	static void RunUntil(Func<bool> bDone, float fMax, [System.Runtime.CompilerServices.CallerLineNumber] int iLine = 0)
-	{
-		for (float f = 0f; f < fMax && !bDone(); f += Host.Frame) UnityHost.Step(Host.Frame);
-		Assert.True(bDone(), "line " + iLine);
 	}
 
 	// The ring button of a tower type (0 sells a Basic tower)

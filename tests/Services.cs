@@ -3,22 +3,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Prime31;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class ServicesTests
 {
-	static void Start(params object[] aoPrefs)
-	{
-		string sPrefs = BootTests.NewPrefsFile();
-		UnityHost.PlayerPrefsFile = sPrefs;
-		for (int i = 0; i < aoPrefs.Length; i += 2) PlayerPrefs.SetInt((string)aoPrefs[i], (int)aoPrefs[i + 1]);
-		PlayerPrefs.Save();
-		Host.Start(sPrefs, null);
-		UnityHost.Run(3f);
-	}
-
 	// Level 2 (two rings, no tutorial), its first-time cards seen, played from the level menu with two Basic towers on the outer ring
 	static void Play(params object[] aoPrefs)
 	{
@@ -26,17 +18,6 @@ public class ServicesTests
 		Start(aoAll.ToArray());
 		Do("tap MonsterFace_EyeCenter", "wait 2", "tap LevelButton_2", "wait 4", "tap StartInt_PlayButton", "wait 4",
 			"tap Circle_1/Slot_0", "tap Ingame_TowerSelectionButton", "wait 1", "tap Circle_1/Slot_1", "tap Ingame_TowerSelectionButton");
-	}
-
-	static void RunUntil(Func<bool> bDone, float fMax)
-	{
-		for (float f = 0f; f < fMax && !bDone(); f += Host.Frame) UnityHost.Step(Host.Frame);
-		Assert.True(bDone());
-	}
-
-	static void Do(params string[] asLines)
-	{
-		foreach (string s in asLines) Assert.True(Host.Execute(s), s);
 	}
 
 	static AdviceManager.AdviceType Advice()
@@ -219,5 +200,18 @@ public class ServicesTests
 		Assert.Contains("Login failed: no Facebook account", oLog.ToString());
 		Do("tap FinalInterface_MenuButton", "wait 2");
 		Assert.Equal(Tut("ADV_BACK_TO_MAINMENU"), Text("Advice_Message"));
+	}
+
+	// Statistics' rule: a level past the tutorial won with towers of one type only counts toward that tower's achievement
+	[Fact]
+	public void ALevelWonWithOnlyPowerTowersCountsTowardTheOnlyPowerAchievement()
+	{
+		Level(2, Seen("NewTowerAvailable_0", "NewTowerAvailable_1", "ComboAdviceShowed", "PauseTutorial", "FastTutorial"));
+		Do("tap StartInt_PlayButton", "wait 3", "tap Circle_1/Slot_1", "wait 0.5");
+		Host.Tap(UnityEngine.Object.FindObjectsOfType(typeof(TowerInGameGUI)).Cast<TowerInGameGUI>().First(o => o.GetElementType() == (int)TowerXMLManager.eTowerType.POWER).gameObject);
+		UnityHost.Run(1f);
+		GameManager.Instance.LevelFinished();
+		UnityHost.Run(5f);
+		Assert.Equal(1, PlayerPrefs.GetInt("OnlyOrNoTower_1"));
 	}
 }

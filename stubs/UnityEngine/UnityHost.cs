@@ -69,6 +69,7 @@ namespace UnityEngine
 			Application.loadedLevel = 0;
 			QuitRequested = false;
 			LevelLoaded = null;
+			Random.seed = 0;	// every run from a reset plays the same
 		}
 
 		#endregion
