@@ -80,6 +80,20 @@ public class GameLevelTests
 		Assert.NotNull(GameObject.Find("StartInt_PlayButton"));
 	}
 
+	public static TheoryData<int> Levels => new TheoryData<int>(Enumerable.Range(0, 24));
+
+	// Every level's file loads on its background's rings and its start menu shows
+	[Theory]
+	[MemberData(nameof(Levels))]
+	public void EveryLevelLoadsOnItsRingsAndShowsItsStartMenu(int iLevel)
+	{
+		Level(iLevel);
+		Assert.Equal(iLevel, LevelsManager.Instance.GetCurrentLevel());
+		Assert.Equal(LevelsManager.Instance.GetLevelNumOfCircles(), CirclesManager.Instance.GetNumOfCircles());
+		Assert.True(SpawnManager.Instance.GetWaveCount() > 0);
+		Assert.NotNull(GameObject.Find("StartInt_PlayButton"));
+	}
+
 	[Fact]
 	public void WavesSpawnAtTheirPointsWalkToTheCentreAndCostLivesAndSkippingPays()
 	{

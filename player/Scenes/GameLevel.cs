@@ -9,7 +9,7 @@ public static partial class Scenes
 {
 	public const int CircleLayer = 9, SlotLayer = 10, UbaldoLayer = 11;
 
-	// The game's 24 levels (6 worlds of 4), of which world 1's four have their data: the first two with one ring, the others two
+	// The game's 24 levels (6 worlds of 4): the first two with one ring, the others two
 	const int LevelCount = 24;
 	static readonly string[] s_asBackgrounds = { "World1_OneRing", "World1_TwoRings" };
 
