@@ -48,7 +48,7 @@ public class EnemiesTests
 	static BaseTower Build(string sSlot, TowerXMLManager.eTowerType eType)
 	{
 		Do("tap " + sSlot, "wait 0.5");
-		Host.Tap(UnityEngine.Object.FindObjectsOfType(typeof(TowerInGameGUI)).Cast<TowerInGameGUI>().First(o => o.GetElementType() == (int)eType).gameObject);
+		Host.Tap(RingButton((int)eType));
 		Do("wait 0.5");
 		return GameObject.Find(sSlot).GetComponent<Slot>().GetSlotTower();
 	}
@@ -222,7 +222,7 @@ public class EnemiesTests
 		// Two enemies down, upgrade the tower; some seconds on, turn the ring
 		RunUntil(() => oTutorial.State == InGameTutorial.eTutorialState.TOWER_UPGRADE, 60f);
 		Do("tap Slot_1", "wait 0.5");
-		Host.Tap(UnityEngine.Object.FindObjectsOfType(typeof(TowerInGameGUI)).Cast<TowerInGameGUI>().First(o => o.GetElementType() == 999).gameObject);
+		Host.Tap(RingButton(999));
 		Assert.Equal(0, GameObject.Find("Slot_1").GetComponent<Slot>().GetSlotTower().CurrentUpgrade);
 		RunUntil(() => oTutorial.State == InGameTutorial.eTutorialState.CIRCLE_ROTATE, 20f);
 		Do("drag Circle_1 -62 35", "wait 1");	// a quarter turn

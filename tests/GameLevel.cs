@@ -2,21 +2,14 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class GameLevelTests
 {
 	// A fresh phone that has seen the first-time cards (new towers, combos); from Boot to the given level's start menu
 	static void Level(int iLevel)
 	{
-		string sPrefs = BootTests.NewPrefsFile();
-		UnityHost.PlayerPrefsFile = sPrefs;
-		foreach (string s in new[] { "NewTowerAvailable_0", "NewTowerAvailable_1", "ComboAdviceShowed" }) PlayerPrefs.SetInt(s, 1);
-		PlayerPrefs.SetInt("SelectedLevel", iLevel);
-		PlayerPrefs.Save();
-		Host.Start(sPrefs, null);
-		UnityHost.Run(3f);
-		UnityHost.LoadLevel("GameLevel");
-		UnityHost.Run(2f);
+		global::Play.Level(iLevel, Seen("NewTowerAvailable_0", "NewTowerAvailable_1", "ComboAdviceShowed"));
 	}
 
 	// Level 2: two rings, no tutorial; Play zooms out and starts the match
@@ -26,18 +19,7 @@ public class GameLevelTests
 		Do("tap StartInt_PlayButton", "wait 3");
 	}
 
-	static void Do(params string[] asLines)
-	{
-		foreach (string s in asLines) Assert.True(Host.Execute(s), s);
-	}
-
 	static int Money { get { return StoreManager.Instance.m_oInMatchStore.Money; } }
-
-	// The buttons of the tower ring now open, by the tower type (or 999 for upgrade) each offers
-	static GameObject RingButton(int iType)
-	{
-		return UnityEngine.Object.FindObjectsOfType(typeof(TowerInGameGUI)).Cast<TowerInGameGUI>().First(o => o.GetElementType() == iType).gameObject;
-	}
 
 	static void TapAt(GameObject o)
 	{
@@ -50,12 +32,6 @@ public class GameLevelTests
 		Do("tap " + sSlot, "wait 0.5");
 		TapAt(RingButton((int)eType));
 		return GameObject.Find(sSlot).GetComponent<Slot>().GetSlotTower();
-	}
-
-	static void RunUntil(Func<bool> bDone, float fMax, [System.Runtime.CompilerServices.CallerLineNumber] int iLine = 0)
-	{
-		for (float f = 0f; f < fMax && !bDone(); f += Host.Frame) UnityHost.Step(Host.Frame);
-		Assert.True(bDone(), "line " + iLine);
 	}
 
 	[Fact]

@@ -48,6 +48,12 @@ public static class Play
 		Assert.True(bDone(), "line " + iLine);
 	}
 
+	// The button of the tower ring open round a tapped slot that offers this tower type (999: upgrade; a tower's type: sell it)
+	public static GameObject RingButton(int iType)
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(TowerInGameGUI)).Cast<TowerInGameGUI>().First(o => o.GetElementType() == iType).gameObject;
+	}
+
 	public static bool Shown(string sName)
 	{
 		return GameObject.Find(sName) != null;

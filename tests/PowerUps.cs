@@ -11,34 +11,11 @@ public class PowerUpsTests
 	static readonly string[] s_asNames = { "REWIND", "FREEZING", "FIRERAIN", "GOODNIGHT", "CENTRIFUGE", "LEVELUP" };
 
 	// Level iLevel's start menu on a phone that has seen the first-time cards, with every power-up unlocked and two of each owned,
-	// then these prefs set; a level past level 2, and the one after it, get level 2's data
+	// then these prefs set
 	static void Level(int iLevel = 2, params object[] aoPrefs)
 	{
-		string sPrefs = BootTests.NewPrefsFile();
-		UnityHost.PlayerPrefsFile = sPrefs;
-		foreach (string s in new[] { "NewTowerAvailable_0", "NewTowerAvailable_1", "ComboAdviceShowed" }) PlayerPrefs.SetInt(s, 1);
-		for (int i = 0; i < s_asNames.Length; i++)
-		{
-			PlayerPrefs.SetInt("PowerUp_" + i, 1);
-			PlayerPrefs.SetInt("PU_" + s_asNames[i], 2);
-		}
-		object[] aoAll = new object[] { "SelectedLevel", iLevel }.Concat(aoPrefs).ToArray();
-		for (int i = 0; i < aoAll.Length; i += 2)
-		{
-			if (aoAll[i + 1] is string) PlayerPrefs.SetString((string)aoAll[i], (string)aoAll[i + 1]);
-			else PlayerPrefs.SetInt((string)aoAll[i], (int)aoAll[i + 1]);
-		}
-		PlayerPrefs.Save();
-		Host.Start(sPrefs, null);
-		for (int i = iLevel; iLevel > 2 && i <= iLevel + 1; i++)
-		{
-			TextAsset oData = new TextAsset { name = "Levels_Data_" + i };
-			typeof(TextAsset).GetProperty("text").SetValue(oData, File.ReadAllText(Path.Combine(UnityHost.ResourcesFolder, "Levels", "Levels_Data_2.json")));
-			UnityHost.RegisterAsset("Levels/Levels_Data_" + i, oData);
-		}
-		UnityHost.Run(3f);
-		UnityHost.LoadLevel("GameLevel");
-		UnityHost.Run(2f);
+		object[] aoOwned = Enumerable.Range(0, s_asNames.Length).SelectMany(i => new object[] { "PowerUp_" + i, 1, "PU_" + s_asNames[i], 2 }).ToArray();
+		global::Play.Level(iLevel, Seen("NewTowerAvailable_0", "NewTowerAvailable_1", "ComboAdviceShowed").Concat(aoOwned).Concat(aoPrefs).ToArray());
 	}
 
 	// Level 2 played, with a Basic tower on the inner ring's Slot_1 before the first wave, until enemies are on the outer ring
@@ -58,7 +35,7 @@ public class PowerUpsTests
 	// The ring button of a tower type (0 sells a Basic tower)
 	static void TapRing(int iType)
 	{
-		Host.Tap(UnityEngine.Object.FindObjectsOfType(typeof(TowerInGameGUI)).Cast<TowerInGameGUI>().First(o => o.GetElementType() == iType).gameObject);
+		Host.Tap(RingButton(iType));
 		UnityHost.Run(0.5f);
 	}
 
@@ -182,9 +159,9 @@ public class PowerUpsTests
 	[Fact]
 	public void APowerUpUnlockedByALevelComesWithItsFirstFreeOne()
 	{
-		// Level 4 (given data) won opens the Freezing power-up of level 5, after the Rewind of level 2 came with its free one
-		Level(4, "PowerUp_1", 0, "PU_FREEZING", 0, "FirstPowerUpGift_0", "No");
-		Do("tap StartInt_PlayButton", "wait 4");
+		// Level 4 won opens the Freezing power-up of level 5, after the Rewind of level 2 came with its free one
+		Level(4, "PowerUp_1", 0, "PU_FREEZING", 0, "FirstPowerUpGift_0", "No", "NewTowerAvailable_2", 1, "NewTowerAvailable_6", 1);
+		Do("tap StartInt_PlayButton", "wait 1", "tap Advice_Button_YesOk", "wait 4");	// its extra slot left empty
 		GameManager.Instance.LevelFinished();
 		Do("wait 5");
 		Assert.Equal(1, PlayerPrefs.GetInt("PowerUp_1"));

@@ -208,7 +208,7 @@ public class ServicesTests
 	{
 		Level(2, Seen("NewTowerAvailable_0", "NewTowerAvailable_1", "ComboAdviceShowed", "PauseTutorial", "FastTutorial"));
 		Do("tap StartInt_PlayButton", "wait 3", "tap Circle_1/Slot_1", "wait 0.5");
-		Host.Tap(UnityEngine.Object.FindObjectsOfType(typeof(TowerInGameGUI)).Cast<TowerInGameGUI>().First(o => o.GetElementType() == (int)TowerXMLManager.eTowerType.POWER).gameObject);
+		Host.Tap(RingButton((int)TowerXMLManager.eTowerType.POWER));
 		UnityHost.Run(1f);
 		GameManager.Instance.LevelFinished();
 		UnityHost.Run(5f);
