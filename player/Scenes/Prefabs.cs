@@ -189,11 +189,6 @@ public static partial class Scenes
 		return c;
 	}
 
-	static void SetFields(object o, params object[] aFields)
-	{
-		for (int i = 0; i + 1 < aFields.Length; i += 2) Set(o, (string)aFields[i], aFields[i + 1]);
-	}
-
 	// A drawn object: a renderer with its own material
 	static GameObject Drawn(string sName, GameObject oParent = null, float x = 0f, float y = 0f, float z = 0f)
 	{
