@@ -54,7 +54,7 @@ public class EnemiesTests
 	}
 
 	[Fact]
-	public void SpecialElementsComeAsTheLevelSaysEvenAfterATacticalPauseAndOneCaughtPaysItsMoney()
+	public void SpecialElementsComeAsTheLevelSaysEvenAfterATacticalPauseAndOneCaughtPaysItsMoneyOnce()
 	{
 		Level(2, s_asSeen);
 		Do("tap StartInt_PlayButton", "wait 4", "tap Ingame_PauseButton", "wait 1", "tap Ingame_PauseButton", "wait 1");
@@ -77,6 +77,8 @@ public class EnemiesTests
 			Assert.Equal(1, iTouched);
 			Assert.Equal(iMoney + 10, Money);
 			Assert.Equal("+10", GameObject.Find("SE_MoneyLabel").GetComponent<sGUILabel>().text);
+			Host.Tap(aoSeen[0].gameObject);	// again as it flies off: paid once
+			Assert.Equal(iMoney + 10, Money);
 		}
 		Assert.Equal(3, aoSeen.Length);
 		Assert.True(fFirst > 10f && fLast - fFirst < 10f);

@@ -160,7 +160,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TheBackKeyLeadsBackAndOnTheMainMenuAsksBeforeQuitting()
+	public void TheBackKeyLeadsBackAndOnTheMainMenuAsksBeforeQuittingWithTheMenuBehindShut()
 	{
 		Start();
 		Do("tap MonsterFace_EyeCenter", "wait 2", "back", "wait 1.5");
@@ -174,6 +174,9 @@ public class MenuTests
 		Do("back", "wait 1.5");
 		Assert.Equal(AdviceManager.AdviceType.YES_NO, Advice());
 		Assert.Equal(Language.Get("ADV_QUIT_THE_GAME", "TUT_BUTTONS"), Text("Advice_Message"));
+		Do("tap MM_Options_Button", "wait 1");	// behind the question: the card's backing takes the tap
+		Assert.False(Shown("MM_Credits_Button"));
+		Assert.Equal(AdviceManager.AdviceType.YES_NO, Advice());
 		Do("tap Advice_Button_NoCancel", "wait 1.5");
 		Assert.Equal(AdviceManager.AdviceType.COUNT, Advice());
 		Assert.False(UnityHost.QuitRequested);

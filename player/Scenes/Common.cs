@@ -77,7 +77,7 @@ public static partial class Scenes
 	{
 		GameObject oBase = Obj("Advice_Base", oCommon, 0f, 0f, -2f);
 		Add<MeshRenderer>(oBase);
-		Add<BoxCollider>(oBase);
+		Add<BoxCollider>(oBase, "size", new Vector3(18f, 10f, 0f));	// The whole screen, at the card's plane: behind the fronts of its buttons
 		AdviceManager oAdvice = Add<AdviceManager>(oCommon, "m_oAdviceBase", oBase);
 		string[,] asBkgs = { { "Bkg", "" }, { "FuelBkg", "" }, { "NewBkg", "" }, { "PowerUpBkg", "_Wiki_PowerUp" }, { "WikiBkg", "_Wiki" } };
 		// Their clips last half a second: a service's answer comes 1 s after the request (PlayGameServicesAndroid.WaitBeforeCall), once the wait popup is in

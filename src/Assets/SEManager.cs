@@ -225,6 +225,8 @@ public class SEManager : Singleton<SEManager>
 	                    Singleton<CirclesManager>.Instance.DiscardTouch();
 						m_oSE.UnderTouch();
 					}
+					else
+						m_oSE = null;
 
 				}
 				else if ( Input.GetKeyUp("mouse 0") && m_oSE != null )

@@ -24,6 +24,7 @@ namespace UnityEngine
 		{
 			UnityHost.QuitRequested = true;
 			UnityHost.Broadcast("OnApplicationQuit", null, false);
+			PlayerPrefs.Save();
 		}
 	}
 }

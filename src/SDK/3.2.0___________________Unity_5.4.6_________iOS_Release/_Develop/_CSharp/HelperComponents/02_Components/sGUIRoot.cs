@@ -1,4 +1,4 @@
-// The root of an sGUI: on a touch or click it casts a ray from its GUI camera and gives ray control to the front-most button hit.
+// The root of an sGUI: on a touch or click it casts a ray from its GUI camera and gives ray control to the button hit, if the front-most collider on its GUI is one.
 // Its buttons send their "<ButtonName>_OnMouseDown/Up/..." messages to this GameObject, where the Actions_* components get them.
 using UnityEngine;
 
@@ -53,15 +53,21 @@ public class sGUIRoot : MonoBehaviour
 
         Vector3 v3ScreenPos = bTouchBegan ? new Vector3(Input.touches[0].position.x, Input.touches[0].position.y, 0f) : Input.mousePosition;
         Ray oRay = GUICamera.ScreenPointToRay(v3ScreenPos);
-        RaycastHit[] aoHits = Physics.RaycastAll(oRay.origin, oRay.direction);
+        RaycastHit[] aoHits = Physics.RaycastAll(oRay.origin, oRay.direction, Mathf.Infinity, 1 << gameObject.layer);
 
-        sGUIButton oFrontButton = null;
+        // The front-most collider on the GUI takes the tap: a card's backing in front of the buttons behind it keeps them from it
+        Collider oFront = null;
+        float fFront = Mathf.Infinity;
         foreach (RaycastHit oHit in aoHits)
         {
             sGUIButton oButton = oHit.collider.GetComponent<sGUIButton>();
-            if (oButton != null && oButton.enabled && (oFrontButton == null || oButton.transform.position.z < oFrontButton.transform.position.z))
-                oFrontButton = oButton;
+            if ((oButton == null || oButton.enabled) && oHit.distance < fFront)
+            {
+                oFront = oHit.collider;
+                fFront = oHit.distance;
+            }
         }
+        sGUIButton oFrontButton = oFront != null ? oFront.GetComponent<sGUIButton>() : null;
 
         // A button of another root in front of ours is that root's to handle
         if (oFrontButton == null || oFrontButton.sRoot != this)
