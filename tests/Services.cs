@@ -180,7 +180,7 @@ public class ServicesTests
 		GameManager.Instance.LevelFinished();
 		RunUntil(() => GameObject.Find("FinalInterface_MenuButton") != null, 15f);	// the stars and the score count first
 		Do("wait 1");
-		// A second win of two stars or more asks for a review (no store page here, nothing shows) and counts again from naught
+		// A second win of two stars or more asks for a review (the phone's dialog: logged here) and counts again from naught
 		Assert.Equal(0, PlayerPrefs.GetInt("RateThisAppCounter"));
 		// No Everyplay on this phone: no replay; the Twitter share is kept hidden on the final menu (FinalMenu.cs:874)
 		Assert.Null(GameObject.Find("FinalInterface_EveryPlay_Replay"));
@@ -197,7 +197,7 @@ public class ServicesTests
 		{
 			Console.SetOut(oOut);
 		}
-		Assert.Contains("Login failed: no Facebook account", oLog.ToString());
+		Assert.Single(oLog.ToString().Split('\n').Where(s => s.Contains("Login failed: no Facebook account")));	// one login a tap
 		Do("tap FinalInterface_MenuButton", "wait 2");
 		Assert.Equal(Tut("ADV_BACK_TO_MAINMENU"), Text("Advice_Message"));
 	}

@@ -155,6 +155,7 @@ public static partial class Scenes
 		GameObject oReplay = GuiButton("FinalInterface_ReplayButton", oFinal, 0f, -3f, oGUI.name, s_asButtonClips);
 		GameObject oMenu = GuiButton("FinalInterface_MenuButton", oFinal, -3f, -3f, "MenuManager", "GUI_Button_In", "GUI_Button_Out", "GUI_Button_Up", "Button_Scale");
 		GameObject oFacebook = GuiButton("FinalInterface_FBShareButton", oFinal, 6f, -3f, oGUI.name, s_asButtonClips);
+		Set(oFacebook.GetComponent<sGUIButton>(), "m_bOnMouseDown", false);	// it shares on release only, as the other final buttons
 		GameObject oTwitter = GuiButton("FinalInterface_TwitterShareButton", oFinal, 7.5f, -3f, oGUI.name, s_asButtonClips);
 		GameObject oVideo = GuiButton("FinalInterface_EveryPlay_Replay", oFinal, -6f, -3f, oGUI.name, s_asButtonClips);
 		GameObject[] aoButtons = { oNext, oReplay, oMenu, oFacebook, oTwitter, oVideo };

@@ -129,7 +129,13 @@ public static partial class Scenes
 		for (int i = 0; i < 10; i++)
 		{
 			GameObject o = Obj("SpawnPoint_" + i, oPoints);
-			Add<SpawnPoint>(o, "m_aoPath", new[] { Point("Path_0", o, 4f, 36f * i), Point("Path_1", o, 2.7f, 36f * i) }, "m_iID", i);
+			// Its warning arrow where the path comes in: hidden until a wave is about to come from it; a pulse and a glow over blank art
+			GameObject oArrow = Point("AnticipationArrow", o, 3.4f, 36f * i);
+			Add<MeshRenderer>(oArrow).material = new Material();
+			Add<AnticipationArrowPulse>(oArrow, "m_fPulseTime", 0.5f);
+			Add<AnticipationArrowGlow>(Drawn("AnticipationArrow_Glow", oArrow), "m_fGlowTime", 0.5f);
+			oArrow.SetActive(false);
+			Add<SpawnPoint>(o, "m_aoPath", new[] { Point("Path_0", o, 4f, 36f * i), Point("Path_1", o, 2.7f, 36f * i) }, "m_iID", i, "m_oAnticipationArrow", oArrow);
 		}
 	}
 
