@@ -248,5 +248,12 @@ public class EnemiesTests
 		Do("tap Advice_Button_Confirm", "wait 1");
 		Assert.True(GameManager.Instance.IsInTacticalPause());
 		Assert.Equal(1, PlayerPrefs.GetInt("PauseTutorial"));
+
+		// Level 1's skip step: the hand that points at the skip button lets it take the tap, which calls the next wave
+		Do("tap Ingame_PauseButton", "wait 1");
+		RunUntil(() => InGameTutorial.Instance.State == InGameTutorial.eTutorialState.SKIP_WAVE, 30f);
+		Do("wait 1.5", "tap Ingame_SkipToNextWave", "wait 1");
+		Assert.Equal(InGameTutorial.eTutorialState.NONE, InGameTutorial.Instance.State);
+		Assert.Equal("2/3", GameObject.Find("Ingame_WaveLabel").GetComponent<sGUILabel>().text);
 	}
 }

@@ -197,7 +197,7 @@ public class ServicesTests
 		{
 			Console.SetOut(oOut);
 		}
-		Assert.Single(oLog.ToString().Split('\n').Where(s => s.Contains("Login failed: no Facebook account")));	// one login a tap
+		Assert.Single(oLog.ToString().Split('\n'), s => s.Contains("Login failed: no Facebook account"));	// one login a tap
 		Do("tap FinalInterface_MenuButton", "wait 2");
 		Assert.Equal(Tut("ADV_BACK_TO_MAINMENU"), Text("Advice_Message"));
 	}

@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	public const int CircleLayer = 9, SlotLayer = 10, UbaldoLayer = 11;
+	public const int IgnoreRaycastLayer = 2, CircleLayer = 9, SlotLayer = 10, UbaldoLayer = 11;
 
 	// The game's 24 levels (6 worlds of 4): the first two with one ring, the others two
 	const int LevelCount = 24;
@@ -116,6 +116,7 @@ public static partial class Scenes
 		Add<BoxCollider>(oSlotHand);
 		FrameAnims(oSlotHand);
 		Add<BoxCollider>(oSEHand);
+		oSlotHand.layer = oSEHand.layer = IgnoreRaycastLayer;	// their colliders only size them (SetupTutorialHand): the button a hand points at takes the tap
 		return Add<InGameTutorial>(o, "m_oTutorialInterface", oInterface, "m_oTutorialPanelInfo", oPanel, "m_oTutorialLabel", Add<sGUILabel>(Obj("Tutorial_Label", oPanel)),
 			"m_oGUICamera", oGUICamera.gameObject, "m_oSlotHand", oSlotHand, "m_oSpecialElementHand", oSEHand, "m_oPowerUpHand", Drawn("Tutorial_PowerUpHand", oInterface),
 			"m_oArrow", Anim(Drawn("Tutorial_Arrow", oInterface), "ArrowCircle").gameObject, "m_iNumOfEnemyDiedBeforeUpgradeT", 2, "m_fTimeForSkiptTutorial", 15f,
