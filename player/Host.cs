@@ -29,8 +29,8 @@ public static class Host
 			case "tap": return asWords.Length > 1 && Tap(asWords[1]);
 			case "drag": return asWords.Length > 3 && Drag(asWords[1], Number(asWords, 2, 0f), Number(asWords, 3, 0f));
 			case "back": Back(); return true;
-			case "read": Read(asWords[1]); return true;
-			case "pref": Console.WriteLine(asWords[1] + " = " + (PlayerPrefs.HasKey(asWords[1]) ? PlayerPrefs.GetString(asWords[1], PlayerPrefs.GetInt(asWords[1]).ToString()) : "(none)")); return true;
+			case "read": if (asWords.Length < 2) return false; Read(asWords[1]); return true;
+			case "pref": if (asWords.Length < 2) return false; Console.WriteLine(asWords[1] + " = " + (PlayerPrefs.HasKey(asWords[1]) ? PlayerPrefs.GetString(asWords[1], PlayerPrefs.GetInt(asWords[1]).ToString()) : "(none)")); return true;
 			case "quit": Application.Quit(); return true;
 		}
 		return false;
