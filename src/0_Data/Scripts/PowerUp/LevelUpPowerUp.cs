@@ -162,7 +162,7 @@ public class LevelUpPowerUp : BasePowerUp
 
 			for (int i = 0; i < m_aoUpgradedTowers.Count; i++)
 			{
-				if (m_aoUpgradedTowers[i].GetSlotTower() != null)
+				if (m_aoUpgradedTowers[i].GetSlotTower() != null && m_aoUpgradedTowers[i].GetSlotTower().IsTemporaryUpgraded())
 				{
 					m_aoUpgradedTowers[i].GetSlotTower().ForceUpgrade(m_aoUpgradedTowers[i].GetSlotTower().CurrentUpgrade - 1);
 					m_aoUpgradedTowers[i].GetSlotTower().TemporaryUpgrade(false);
