@@ -136,13 +136,13 @@ public class AnimationGUIBehaviour : MonoBehaviour
 			{
 				float fAlpha = Vector3.Distance(oFadeParams.obj.transform.position, m_v3NewPos) / m_fDistanceFromEnd;
                 if(fAlpha <= 1)
-                    Fade(oFadeParams.obj, fAlpha, true);
+                    Fade(oFadeParams.obj, fAlpha);
 			}
 			else
 			{
 				float fAlpha = Vector3.Distance(oFadeParams.obj.transform.position, m_av3Path[m_av3Path.Length - 1]) / m_fDistanceFromEnd;
                 if(fAlpha <= 1)
-                    Fade(oFadeParams.obj, fAlpha, true);
+                    Fade(oFadeParams.obj, fAlpha);
 			}
 		}
 		if(m_bFadeAtStartAnim)
@@ -156,6 +156,12 @@ public class AnimationGUIBehaviour : MonoBehaviour
                 Fade(oFadeParams.obj, fAlpha);
             }
         }
+    }
+
+    private void FadeFinished(FadeParams oFadeParams)
+    {
+        if(m_bFadeAtEndAnim && m_sAnimationGUIName.Equals(oFadeParams.sAnimationGUIName))
+            Fade(oFadeParams.obj, 1.0f, true);
     }
 
 	private bool IsToFade(GameObject obj)
@@ -173,11 +179,11 @@ public class AnimationGUIBehaviour : MonoBehaviour
 			}
 			if(m_iIndex == -1)
             {      
-				iTween.MoveTo(obj, iTween.Hash("time", m_fTime, "ignoretimescale", true, "easetype", m_eEasyType, "position", m_v3NewPos, "onupdate", "CheckFade", "onupdatetarget", gameObject, "onupdateparams", new FadeParams(m_sAnimationGUIName, obj)));
+				iTween.MoveTo(obj, iTween.Hash("time", m_fTime, "ignoretimescale", true, "easetype", m_eEasyType, "position", m_v3NewPos, "onupdate", "CheckFade", "onupdatetarget", gameObject, "onupdateparams", new FadeParams(m_sAnimationGUIName, obj), "oncomplete", "FadeFinished", "oncompletetarget", gameObject, "oncompleteparams", new FadeParams(m_sAnimationGUIName, obj)));
             }
 			else
 			{
-				iTween.MoveTo(obj, iTween.Hash("time", m_fTime, "ignoretimescale", true, "easetype", m_eEasyType, "path", m_av3Path, "onupdate", "CheckFade", "onupdatetarget", gameObject, "onupdateparams", new FadeParams(m_sAnimationGUIName, obj)));
+				iTween.MoveTo(obj, iTween.Hash("time", m_fTime, "ignoretimescale", true, "easetype", m_eEasyType, "path", m_av3Path, "onupdate", "CheckFade", "onupdatetarget", gameObject, "onupdateparams", new FadeParams(m_sAnimationGUIName, obj), "oncomplete", "FadeFinished", "oncompletetarget", gameObject, "oncompleteparams", new FadeParams(m_sAnimationGUIName, obj)));
             }
 
 
