@@ -3,6 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 
 //*******************************************************************************
@@ -496,7 +497,7 @@ public class SEManager : Singleton<SEManager>
 		int iTotalCoins=0;
 		foreach ( SESpawnData spawnData in m_aoSESpawnData )
 		{
-			iTotalCoins+=m_aoSEDatas[spawnData.m_iSEID].m_iMoney;
+			iTotalCoins+=m_aoSEDatas[spawnData.m_iSEID].m_iMoney * spawnData.m_iQuantity;
 		}
 		return iTotalCoins;
 	}
@@ -595,8 +596,8 @@ public class SEManager : Singleton<SEManager>
 					System.Collections.Hashtable hCurSEData = hSE[iC] as System.Collections.Hashtable;
 					
 					SESpawnData oSESpawnData = new SESpawnData();
-					oSESpawnData.m_fTime 	= float.Parse((hCurSEData)["-time"] as string);
-					oSESpawnData.m_fDuration= float.Parse((hCurSEData)["-duration"] as string);
+					oSESpawnData.m_fTime 	= float.Parse((hCurSEData)["-time"] as string, CultureInfo.InvariantCulture);
+					oSESpawnData.m_fDuration= float.Parse((hCurSEData)["-duration"] as string, CultureInfo.InvariantCulture);
 					oSESpawnData.m_iSEID 	= int.Parse((hCurSEData)["-SEid"] as string);
 					oSESpawnData.m_iQuantity= int.Parse((hCurSEData)["-quantity"] as string);
 					oSESpawnData.m_bShowTutorial = false;
@@ -632,7 +633,7 @@ public class SEManager : Singleton<SEManager>
 			
 			if ( iC < m_aoSEDatas.Length ) 
 			{
-				m_aoSEDatas[iC].m_fSpeed = float.Parse((hCurSEData)["-speed"] as string);
+				m_aoSEDatas[iC].m_fSpeed = float.Parse((hCurSEData)["-speed"] as string, CultureInfo.InvariantCulture);
 				m_aoSEDatas[iC].m_iMoney = int.Parse((hCurSEData)["-moneyValue"] as string);
 			} 
 		}
