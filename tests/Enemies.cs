@@ -88,6 +88,23 @@ public class EnemiesTests
 		Assert.Equal(1, iTouched);
 	}
 
+	// The slowdown tower's goo burns an armoured enemy a little every frame, whatever its barrier
+	[Fact]
+	public void TheSlowdownTowersGooBurnsAnArmouredEnemy()
+	{
+		Level(3, s_asSeen.Concat(new[] { "TS_SLOWDOWN" }).ToArray());	// the owned slowdown tower goes in level 3's extra slot
+		Host.Tap(UnityEngine.Object.FindObjectsOfType(typeof(TowerStartGUI)).Cast<TowerStartGUI>().Single(o => o.GetElementType() == -1).gameObject);
+		Do("tap StartInterface_TowerSubSelectionButton", "wait 1", "tap StartInt_PlayButton", "wait 4");
+		PlayerBase.Instance.CurrentPlayerLives = 99;
+		StoreManager.Instance.m_oInMatchStore.EarnMoney(1000);
+		Build("Circle_2/Slot_0", TowerXMLManager.eTowerType.SLOWDOWN);
+		RunUntil(() => EnemyManager.Instance.GetActiveEnemies().Any(v => v.IsSlowDownActive()), 30f);
+		BaseEnemy o = EnemyManager.Instance.GetActiveEnemies().First(v => v.IsSlowDownActive());
+		Assert.True(EnemyManager.Instance.GetEnemyDemageBarrier((int)o.m_eEnemyType, "Normale") > 0f);
+		float fLife = o.GetEnemyLife();
+		RunUntil(() => o.GetEnemyLife() < fLife, 1f);
+	}
+
 	[Theory]
 	[InlineData(EnemyManager.eEnemyType.GHOSTBOSS)]
 	[InlineData(EnemyManager.eEnemyType.TINYWINGS)]

@@ -464,7 +464,7 @@ public class BaseEnemy : MonoBehaviour
             // handle continuos damage
             if (m_bContinuosDamage)
             {
-                EnemyHitForDamage(m_fContinuosDamage * Time.deltaTime, m_eLastHitTowerType);
+                EnemyHitForDamage(m_fContinuosDamage * Time.deltaTime, true, m_eLastHitTowerType);
             }
         }
 
@@ -1401,7 +1401,7 @@ public class BaseEnemy : MonoBehaviour
     public virtual void EnemyHitForStop(float fStopDuration, float fTimeToReachNormalSpeed, bool bStopByPowerUp)
     {
         // early exit
-        if (!m_bIsActive || m_bDead || m_bHit || m_bStoppedByProjectile)
+        if (!m_bIsActive || m_bDead || m_bHit || (m_bStoppedByProjectile && !bStopByPowerUp))
         {
             return;
         }
