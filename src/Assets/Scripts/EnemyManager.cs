@@ -626,7 +626,7 @@ public class EnemyManager : Singleton<EnemyManager> {
 				   ||
 				   ( aiSpawnType.Contains( (int)eEnemyType.SPLITBOSS_2 ) && m_aoEnemies[ i ].m_iID >= (int)eEnemyType.SPLITBOSS_2 && m_aoEnemies[ i ].m_iID <= (int)eEnemyType.GHOSTBOSS )
 				   ||
-				   ( aiSpawnType.Contains( (int)eEnemyType.INHIBITORBOSS ) && IsAVomitSubEnemy( i ) ) ){
+				   ( aiSpawnType.Contains( (int)eEnemyType.INHIBITORBOSS ) && IsAVomitSubEnemy( m_aoEnemies[ i ].m_iID ) ) ){
 					
 					if( m_aoEnemies[ i ].m_sEnemyPrefabName == string.Empty ){
 						Debug.LogError( "EnemyManager - ERROR: The Enemy prefab name is missing!" );
