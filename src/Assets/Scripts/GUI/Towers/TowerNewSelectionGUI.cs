@@ -124,6 +124,8 @@ public class TowerNewSelectionGUI : CircularDynamicSlotGUI<TowerInGameGUI>
 		
 		void OnEnable()
 		{
+			LoadTextures();
+			
 			GameManager.Instance.OnPause 						+= 	DiscardTowerSelection;
 			GameManager.Instance.OnMatchFinished 		+= 	DiscardTowerSelection;
 			GameManager.Instance.OnTacticalPause 		+= 	DiscardTowerSelection;
@@ -151,11 +153,11 @@ public class TowerNewSelectionGUI : CircularDynamicSlotGUI<TowerInGameGUI>
 			if(LevelsManager.IsAvailable)
 				LevelsManager.Instance.OnLevelSelected	-=		Initialize;
 			
-			if(m_stexTowerButton != null)
+			if(m_atexTowerButton != null)
 			{
-				for(int i = 0; i < m_stexTowerButton.Length; i++)
+				for(int i = 0; i < m_atexTowerButton.Length; i++)
 				{
-					m_stexTowerButton[i] = null;
+					m_atexTowerButton[i] = null;
 				}
 			}
 			
