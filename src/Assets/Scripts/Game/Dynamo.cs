@@ -73,6 +73,8 @@ public class Dynamo : BaseEnemy {
         if(m_oAnimationManager != null && !m_bDead && !IsMyCircleRotating() ) {
             if( m_bIsInvincible )
                 m_oAnimationManager.PlayAnimation(m_ksSpecialAnim, true);
+            else
+                base.BackToMainAnimationAfterCircleRotation();
         }
     }
     ///
