@@ -54,7 +54,7 @@ public class PowerUpLaunchGUI : HorizontalDynamicSlotGUI<PUInGameGUI> {
 		if(Singleton<PowerUpManager>.IsAvailable) {
 			for(int i = 0; i < 6; ++i) {
 				Singleton<PowerUpManager>.Instance.DeregisterLaunched(i, new BasePowerUp.PowerUpEvents(PowerUpLaunched));
-				Singleton<PowerUpManager>.Instance.RegisterLaunchFinished(i, new BasePowerUp.PowerUpEvents(PowerUpLaunchFinished));
+				Singleton<PowerUpManager>.Instance.DeregisterLaunchFinished(i, new BasePowerUp.PowerUpEvents(PowerUpLaunchFinished));
 			}
 		}
 		if(GameManager.IsAvailable) {
