@@ -3,6 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 public class ComboManager : Singleton<ComboManager>
 {
@@ -203,14 +204,14 @@ public class ComboManager : Singleton<ComboManager>
 		var root = oHashtables["ComboData"] as Hashtable;
 		
         var combos = root["Combos"] as Hashtable;
-		m_oCombo = new Combo(float.Parse( combos["-defaultInitTime"] as string), float.Parse( combos["-defaultMult"] as string));
+		m_oCombo = new Combo(float.Parse( combos["-defaultInitTime"] as string, CultureInfo.InvariantCulture), float.Parse( combos["-defaultMult"] as string, CultureInfo.InvariantCulture));
 		
 		var aCombos = root["Combo"] as ArrayList;
 		if(aCombos != null){
 			for(int i=0;i<aCombos.Count;i++){
 				Hashtable oHashCombo = aCombos[i] as Hashtable;
-                m_oCombo.AddCombo(int.Parse(oHashCombo["-level"] as string), float.Parse(oHashCombo["-initTime"] as string),
-                    float.Parse(oHashCombo["-mult"] as string));
+                m_oCombo.AddCombo(int.Parse(oHashCombo["-level"] as string), float.Parse(oHashCombo["-initTime"] as string, CultureInfo.InvariantCulture),
+                    float.Parse(oHashCombo["-mult"] as string, CultureInfo.InvariantCulture));
 			}
 		}
 	}
