@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class LevelsManager : Singleton<LevelsManager>
@@ -732,7 +733,7 @@ public class LevelsManager : Singleton<LevelsManager>
 			Wave oWave = new Wave();
 			oWave.m_aoSpawn = new List<Spawn>();
 			hashtable = WaveList[ iWaveIndex ] as Hashtable;
-			oWave.m_fTimeBeforeStart = oWave.m_fInitTime = float.Parse(hashtable[ "-timeBeforeStart" ] as string);
+			oWave.m_fTimeBeforeStart = oWave.m_fInitTime = float.Parse(hashtable[ "-timeBeforeStart" ] as string, CultureInfo.InvariantCulture);
 			
 			//Carichiamo gli spawn
 			ArrayList SpawnList = hashtable[ "spawn" ] as ArrayList;
@@ -741,7 +742,7 @@ public class LevelsManager : Singleton<LevelsManager>
 				Hashtable hSpawn = SpawnList[ i ] as Hashtable;
 				
 				Spawn oSpawn = new Spawn();
-				oSpawn.m_fTime = float.Parse( hSpawn[ "-time" ] as string );
+				oSpawn.m_fTime = float.Parse( hSpawn[ "-time" ] as string, CultureInfo.InvariantCulture );
 				oSpawn.m_iPoint = int.Parse( hSpawn[ "-point" ] as string );
 				oSpawn.m_iEnemyType = int.Parse( hSpawn[ "-enemyID" ] as string );
 				oSpawn.m_sEnemyStage = hSpawn[ "-enemyStage" ] as string;
