@@ -40,7 +40,8 @@ public class ServicesTests
 	[Fact]
 	public void PlayingALevelCountsTheStatisticsAndWithNoAccountReportsNothing()
 	{
-		Play("EnemiesKilled_0", 49, "Stars", 9);
+		string sLastWeek = (DateTime.UtcNow - TimeSpan.FromDays(7)).Ticks.ToString();
+		Play("EnemiesKilled_0", 49, "Stars", 9, "WeekPlayed_0", sLastWeek);
 		int[] aiKills = new int[(int)EnemyManager.eEnemyType.COUNT];
 		EnemyManager.Instance.OnEnemyDeadOfType += i => aiKills[i]++;
 		RunUntil(() => GameManager.Instance.IsLevelEnded(), 200f);
@@ -49,7 +50,9 @@ public class ServicesTests
 		int iStars = PlayerPrefs.GetInt("Stars2");
 		Assert.True(iStars > 0 && aiKills[0] > 0 && aiKills[1] > 0);
 		Assert.Equal(new[] { 49 + aiKills[0], aiKills[1], 9 + iStars }, new[] { PlayerPrefs.GetInt("EnemiesKilled_0"), PlayerPrefs.GetInt("EnemiesKilled_1"), PlayerPrefs.GetInt("Stars") });
-		Assert.True(PlayerPrefs.HasKey("LevelsFinished_2") && PlayerPrefs.HasKey("WeekPlayed_0"));
+		Assert.True(PlayerPrefs.HasKey("LevelsFinished_2"));
+		// This week's play is kept beside last week's, toward the once-a-week achievement
+		Assert.Equal(new[] { DateTime.UtcNow.Date, new DateTime(long.Parse(sLastWeek)) }, new[] { new DateTime(long.Parse(PlayerPrefs.GetString("WeekPlayed_0"))).Date, new DateTime(long.Parse(PlayerPrefs.GetString("WeekPlayed_1"))) });
 		// Half-steps and stars past their first thresholds (50, 10), but no account to report them to
 		Assert.False(AchievementManager.IsAchievementDone(AchievementType.KILLHALFSTEPS_0) || AchievementManager.IsAchievementDone(AchievementType.STARS1));
 	}
@@ -76,8 +79,9 @@ public class ServicesTests
 			GPGManager.unlockAchievementSucceededEvent -= fReported;
 			PlayGameServices.SetSignedInForTest(false);
 		}
-		// The Play Games ids of KILLHALFSTEPS_0 (50 half-steps) and STARS2 (30 stars); KILLSHORTSTEPS_0 and STARS1 were done before
-		Assert.Equal(new[] { "CgkIn6-Km-gMEAIQSA", "CgkIn6-Km-gMEAIQAg" }, asReported.ToArray());
+		// The Play Games ids of KILLHALFSTEPS_0 (50 half-steps), STARS2 (30 stars) and ONELEVELINTIME (a level won within 5 minutes);
+		// KILLSHORTSTEPS_0 and STARS1 were done before
+		Assert.Equal(new[] { "CgkIn6-Km-gMEAIQSA", "CgkIn6-Km-gMEAIQAg", "CgkIn6-Km-gMEAIQCA" }, asReported.ToArray());
 		Assert.True(AchievementManager.IsAchievementDone(AchievementType.KILLHALFSTEPS_0) && AchievementManager.IsAchievementDone(AchievementType.STARS2));
 	}
 

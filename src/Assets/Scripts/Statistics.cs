@@ -663,7 +663,11 @@ public class Statistics : MonoBehaviour
         if (m_adateWeekPlayed[0].Ticks == 0)
         {//first time
             m_adateWeekPlayed[0]  = DateTime.UtcNow;
-            PlayerPrefs.SetString(m_ksWeekPlayed + 0, m_adateWeekPlayed[0].Ticks.ToString());
+        }
+
+        for (uint iWeek = 0; iWeek < m_iWeeks; ++iWeek)
+        {
+            PlayerPrefs.SetString(m_ksWeekPlayed + iWeek, m_adateWeekPlayed[iWeek].Ticks.ToString());
         }
     }
 
@@ -862,10 +866,10 @@ public class Statistics : MonoBehaviour
         case 0:
             iLimitWorldTime     = (uint)m_iWorld1Hours;
             break;
-        case 2:
+        case 1:
             iLimitWorldTime     = (uint)m_iWorld3Hours;
             break;
-        case 5:
+        case 2:
             iLimitWorldTime     = (uint)m_iWorld6Hours;
             break;
         }
@@ -925,7 +929,7 @@ public class Statistics : MonoBehaviour
             return;
         }
 
-        if (m_bOneLevelInTime)
+        if (!m_bOneLevelInTime)
         {
             AchievementManager.SetAchievementDone(AchievementType.ONELEVELINTIME);
         }
