@@ -374,7 +374,7 @@ public class TowerManager	: Singleton<TowerManager> {
 	{	
 		if((iTowerType)<m_oTowerXMLManager.m_aoTowerInfo.Count)
 		{
-			if(iCurrentUpgrade==-1 || iCurrentUpgrade>m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
+			if(iCurrentUpgrade==-1 || iCurrentUpgrade>=m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
 			{
 				return m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_fDefenceDistance;
 			}
@@ -397,7 +397,7 @@ public class TowerManager	: Singleton<TowerManager> {
 	{
 		if((iTowerType)<m_oTowerXMLManager.m_aoTowerInfo.Count)
 		{
-			if(iCurrentUpgrade==-1 || iCurrentUpgrade>m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
+			if(iCurrentUpgrade==-1 || iCurrentUpgrade>=m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
 			{
 				return m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_fBarrierDuration;
 			}
@@ -419,7 +419,7 @@ public class TowerManager	: Singleton<TowerManager> {
 	{
 		if((iTowerType)<m_oTowerXMLManager.m_aoTowerInfo.Count)
 		{
-			if(iCurrentUpgrade==-1 || iCurrentUpgrade>m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
+			if(iCurrentUpgrade==-1 || iCurrentUpgrade>=m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
 			{
 				return m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_fDamageDistance;
 			}
@@ -442,7 +442,7 @@ public class TowerManager	: Singleton<TowerManager> {
 	{
 		if((iTowerType)<m_oTowerXMLManager.m_aoTowerInfo.Count)
 		{
-			if(iCurrentUpgrade==-1 || iCurrentUpgrade>m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
+			if(iCurrentUpgrade==-1 || iCurrentUpgrade>=m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
 			{
 				return m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_fContinuousDuration;
 			}
@@ -464,7 +464,7 @@ public class TowerManager	: Singleton<TowerManager> {
 	{
 		if((iTowerType)<m_oTowerXMLManager.m_aoTowerInfo.Count)
 		{
-			if(iCurrentUpgrade==-1 || iCurrentUpgrade>m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
+			if(iCurrentUpgrade==-1 || iCurrentUpgrade>=m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
 			{
 				return m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_iMaxChainLength;
 			}
@@ -486,7 +486,7 @@ public class TowerManager	: Singleton<TowerManager> {
 	{
 		if((iTowerType)<m_oTowerXMLManager.m_aoTowerInfo.Count)
 		{
-			if(iCurrentUpgrade==-1 || iCurrentUpgrade>m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
+			if(iCurrentUpgrade==-1 || iCurrentUpgrade>=m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
 			{
 				return m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_fChainAttackDistance;
 			}
@@ -508,7 +508,7 @@ public class TowerManager	: Singleton<TowerManager> {
 	{
 		if((iTowerType)<m_oTowerXMLManager.m_aoTowerInfo.Count)
 		{
-			if(iCurrentUpgrade==-1 || iCurrentUpgrade>m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
+			if(iCurrentUpgrade==-1 || iCurrentUpgrade>=m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_aoUpgrades.Count)
 			{
 				return m_oTowerXMLManager.m_aoTowerInfo[iTowerType].m_fFlyingDmgMultiplier;
 			}
