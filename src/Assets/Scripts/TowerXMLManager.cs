@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -142,6 +143,10 @@ public class TowerXMLManager : Singleton<TowerXMLManager>
 	
 	void ReadTowerFromXML(string sText)
 	{
+		CultureInfo oPrevCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+		System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+		try
+		{
 		Hashtable oResultHash = MiniJSON.jsonDecode(sText) as Hashtable;
 		Hashtable oPlayerListHash = oResultHash["Towers"] as Hashtable;
 		ArrayList oTowerList = oPlayerListHash["Tower"] as ArrayList;
@@ -270,6 +275,11 @@ public class TowerXMLManager : Singleton<TowerXMLManager>
 			}
 		}
 		m_bLoaded = true;
+		}
+		finally
+		{
+			System.Threading.Thread.CurrentThread.CurrentCulture = oPrevCulture;
+		}
 	}
 	 
 	public void UnlockAllTowers()
