@@ -26,7 +26,7 @@ public class OilTower : BaseTower {
 					if(aoEnemyInRange[i].m_eEnemyType == EnemyManager.eEnemyType.TINYWINGS || aoEnemyInRange[i].m_eEnemyType == EnemyManager.eEnemyType.ANGRYBIRD || 
 						aoEnemyInRange[i].m_eEnemyType == EnemyManager.eEnemyType.MOSQUITO || aoEnemyInRange[i].m_eEnemyType == EnemyManager.eEnemyType.TIGERMOSQUITO ||
 						aoEnemyInRange[i].m_eEnemyType == EnemyManager.eEnemyType.INHIBITORBOSS) {
-						break;
+						continue;
 					}
 					if(fDistanceFromCenter > aoEnemyInRange[i].EnemyMovement.GetDistanceFromCenter(bSlowDownWallOrPath, eTowerType)) {
 						fDistanceFromCenter = aoEnemyInRange[i].EnemyMovement.GetDistanceFromCenter(bSlowDownWallOrPath, eTowerType);
