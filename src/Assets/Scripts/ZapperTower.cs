@@ -148,17 +148,25 @@ public class ZapperTower : BaseTower
 				}
 				
 				//now sorting enemies by distance from tower
-				SortedDictionary<float, int> oEnemiesSorted = new SortedDictionary<float, int>();
+				SortedDictionary<float, List<int>> oEnemiesSorted = new SortedDictionary<float, List<int>>();
 				for(int iEnemyIndex = 0; iEnemyIndex < m_aoEnemiesInRay.Count; ++iEnemyIndex)
 				{
-					oEnemiesSorted.Add(Vector3.Distance(m_aoEnemiesInRay[iEnemyIndex].transform.position, this.gameObject.transform.position), iEnemyIndex);
+					float fEnemyDistance = Vector3.Distance(m_aoEnemiesInRay[iEnemyIndex].transform.position, this.gameObject.transform.position);
+					if (!oEnemiesSorted.ContainsKey(fEnemyDistance))
+					{
+						oEnemiesSorted.Add(fEnemyDistance, new List<int>());
+					}
+					oEnemiesSorted[fEnemyDistance].Add(iEnemyIndex);
 				}
-				BaseEnemy[] aoFinalEnemiesArray = new BaseEnemy[oEnemiesSorted.Count];
+				BaseEnemy[] aoFinalEnemiesArray = new BaseEnemy[m_aoEnemiesInRay.Count];
 				int iArrayIndex = 0;
 				foreach (float fDistance in oEnemiesSorted.Keys)
 				{
-					aoFinalEnemiesArray[iArrayIndex] = m_aoEnemiesInRay[oEnemiesSorted[fDistance]];
-					iArrayIndex++;
+					foreach (int iSortedIndex in oEnemiesSorted[fDistance])
+					{
+						aoFinalEnemiesArray[iArrayIndex] = m_aoEnemiesInRay[iSortedIndex];
+						iArrayIndex++;
+					}
 				}
 				m_aoEnemiesInRay.Clear();
 				for(int iEnemyIndex = 0; iEnemyIndex < aoFinalEnemiesArray.Length; ++iEnemyIndex)
