@@ -185,6 +185,7 @@ public class InhibitorBoss : BaseEnemy {
         //Avoid selecting the same tower twice in a row, in case there are two towers still available
         bool bTowerSelected = false;
         List<int> aiTowersNotAvailable = new List<int>();
+        bool bAllowRepeat = false;
 
         while (!bTowerSelected) {
             bool bAssigned = false;
@@ -214,6 +215,13 @@ public class InhibitorBoss : BaseEnemy {
                         bAssigned = true;
                     }
                 }
+
+                //Every candidate was discarded: put them back and allow repeating the last inhibited tower
+                if (m_aiChooseTowers.Count == 0) {
+                    m_aiChooseTowers.AddRange(aiTowersNotAvailable);
+                    aiTowersNotAvailable.Clear();
+                    bAllowRepeat = true;
+                }
             }
 			
             bTowerSelected = true;
@@ -222,7 +230,7 @@ public class InhibitorBoss : BaseEnemy {
                 m_iTowerInhibited = m_aiChooseTowers[Random.Range(0, m_aiChooseTowers.Count)];
 
                 if ((!Singleton<TowerManager>.Instance.IsATowerBuilt(m_iTowerInhibited)) ||
-                    ((m_iLastTowerInhibited != -1) && (m_iLastTowerInhibited == m_iTowerInhibited))) {
+                    (!bAllowRepeat && (m_iLastTowerInhibited != -1) && (m_iLastTowerInhibited == m_iTowerInhibited))) {
                     aiTowersNotAvailable.Add(m_iTowerInhibited);
                     bTowerSelected = false;
                 }
