@@ -130,11 +130,11 @@ public class FacebookCalls
     {
         var responseObject = Facebook.MiniJSON.Json.Deserialize(response.Text) as Dictionary<string, object>;
         var data = responseObject["data"] as List<object>;
-        if (data != null)
+        if (data != null && data.Count > 0)
         {
             var dict = data[0] as Dictionary<string, object>;
-            string publish_actions = dict["publish_actions"].ToString();
-            if (publish_actions == "1")
+            object publish_actions;
+            if (dict.TryGetValue("publish_actions", out publish_actions) && publish_actions.ToString() == "1")
             {
                 if (s_bRequestAchievementPublish)
                 {
