@@ -10,6 +10,7 @@ public class GameCircleAmazon : Singleton<GameCircleAmazon>
 
     // Cache the states of requests here:
     private List<AGSAchievement> m_aoAchievements = new List<AGSAchievement>();
+    private bool m_bRetriedAchievements = false;
     private static bool m_bIsAvailable = false;
 
     private static bool m_bSupportsAchievements = true;
@@ -96,6 +97,7 @@ public class GameCircleAmazon : Singleton<GameCircleAmazon>
     }
     private void ServiceReady()
     {
+        m_bRetriedAchievements = false;
         AGSAchievementsClient.RequestAchievements(0);
         if (PlayerPrefs.GetInt(m_ksAchConfirmed, 0) != 1)
         {
@@ -123,7 +125,11 @@ public class GameCircleAmazon : Singleton<GameCircleAmazon>
     private void RequestAchievementsFailed(string error)
     {
         Debug.Log("RequestAchievementsFailed: " + error);
-        AGSAchievementsClient.RequestAchievements(0);
+        if (!m_bRetriedAchievements)
+        {
+            m_bRetriedAchievements = true;
+            AGSAchievementsClient.RequestAchievements(0);
+        }
     }
 	private void RequestAchievementsSucceeded(List<AGSAchievement> aoAchievements)
 	{
