@@ -45,12 +45,12 @@ public class CentrifugePowerUp : BasePowerUp
             }
             if (m_fTimeBeforeStartKill * 2 < m_fPowerUpDuration)
             {
-                m_fTimeToKill = (m_fPowerUpDuration - m_fTimeBeforeStartKill * 2) / m_aoEnemiesToKill.Count;
+                m_fTimeToKill = (m_fPowerUpDuration - m_fTimeBeforeStartKill * 2) / Mathf.Max(1, m_aoEnemiesToKill.Count);
             }
             else
             {
                 Debug.LogWarning("Double of TimeBeforeStartKill is less than PowerUpDuration!!!");
-                m_fTimeToKill = m_fPowerUpDuration / m_aoEnemiesToKill.Count;
+                m_fTimeToKill = m_fPowerUpDuration / Mathf.Max(1, m_aoEnemiesToKill.Count);
                 m_fRotationTimeElapsed = 0;
             }
 
