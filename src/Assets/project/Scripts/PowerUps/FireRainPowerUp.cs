@@ -118,6 +118,16 @@ public class FireRainPowerUp : BasePowerUp {
         {
             m_oTimer.Discard();
         }
+
+        if (m_oTimerForKill.IsRunning)
+        {
+            m_oTimerForKill.Discard();
+        }
+
+        if (m_oTimerForPUSFX.IsRunning)
+        {
+            m_oTimerForPUSFX.Discard();
+        }
        
         if (m_iSFXFartIndex != -1)
         {
