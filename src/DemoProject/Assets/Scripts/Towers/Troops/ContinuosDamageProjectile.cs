@@ -153,7 +153,7 @@ public class ContinuosDamageProjectile : Projectile
                 
                 if(fDistanceDone > m_fAdvanceDistance)
                 {
-                    advancedPosition = Vector3.Lerp(movementState.m_v3Pos, movementState.m_aoPathToFollow[movementState.m_iNextPointToReach].transform.position, (m_fAdvanceDistance - fPrevDistanceDone)/ fDistanceDone);
+                    advancedPosition = Vector3.Lerp(movementState.m_v3Pos, movementState.m_aoPathToFollow[movementState.m_iNextPointToReach].transform.position, (m_fAdvanceDistance - fPrevDistanceDone)/ (fDistanceDone - fPrevDistanceDone));
                 }
                 else
                 {
@@ -243,7 +243,7 @@ public class ContinuosDamageProjectile : Projectile
                enemiesNear[i].m_eEnemyType != EnemyManager.eEnemyType.MOSQUITO &&
                enemiesNear[i].m_eEnemyType != EnemyManager.eEnemyType.TIGERMOSQUITO)
             {
-                enemiesNear[i].EnemyHitForContinuosDamage(TowerManager.Instance.GetDamage((int)m_oTower.eTowerType, (int)m_oEnemyTarget.m_eEnemyType, m_oTower.CurrentUpgrade));
+                enemiesNear[i].EnemyHitForContinuosDamage(TowerManager.Instance.GetDamage((int)m_oTower.eTowerType, (int)enemiesNear[i].m_eEnemyType, m_oTower.CurrentUpgrade));
             }
         }
     }
