@@ -108,6 +108,15 @@ public class IceBarrier : BaseBarrier
             m_iSFXIceBarrier = -1;
         }
         
+        for(int i = 0 ; i< m_aoEnemyListIceSkating.Count ; i++)
+        {
+            if(m_aoEnemyListIceSkating[i]!=null)
+            {
+                m_aoEnemyListIceSkating[i].DeactivateIceSkatingSlowDown();
+            }
+        }
+        m_aoEnemyListIceSkating.Clear();
+        
         IceTower towerFirst = m_oFirstBarrierTower as IceTower;
         IceTower towerSecond = m_oSecondBarrierTower as IceTower;
         
