@@ -184,6 +184,7 @@ public class StartSubTowerMenu : HorizontalDynamicSlotGUI<SubTowerStartGUI>
 					index = i; // Nearest joint to the left
 				}
 			}
+			if(index == -1) index = 0;
 			while (!bFinished)
 			{
 				Vector3 diff = m_aoJointPool[index].transform.position - leftMostJoint.transform.position;
