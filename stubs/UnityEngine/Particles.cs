@@ -50,5 +50,6 @@ namespace UnityEngine
 	public class ParticleEmitter : Component
 	{
 		public bool emit = true;
+		public int particleCount { get { return 0; } }
 	}
 }

@@ -104,7 +104,7 @@ public class SFXPool: Pool {
 		if(iElement >= 0 && iElement < Size) {
 			if(m_bIsEmitterType && m_aSFXEmitterPool[iElement].gameObject.activeInHierarchy) {
 				m_aSFXEmitterPool[iElement].emit = false;
-			} else if(m_aSFXSystemPool[iElement].gameObject.activeInHierarchy && m_aSFXSystemPool[iElement].isPlaying) {
+			} else if(!m_bIsEmitterType && m_aSFXSystemPool[iElement].gameObject.activeInHierarchy && m_aSFXSystemPool[iElement].isPlaying) {
 				m_aSFXSystemPool[iElement].Pause(bWithChildren);
 			}
 		} else {
@@ -120,7 +120,7 @@ public class SFXPool: Pool {
 		if(iElement >= 0 && iElement < Size) {
 			if(m_bIsEmitterType && m_aSFXEmitterPool[iElement].gameObject.activeInHierarchy) {
 				m_aSFXEmitterPool[iElement].emit = true;
-			} else if(m_aSFXSystemPool[iElement].gameObject.activeInHierarchy && m_aSFXSystemPool[iElement].isPaused) {
+			} else if(!m_bIsEmitterType && m_aSFXSystemPool[iElement].gameObject.activeInHierarchy && m_aSFXSystemPool[iElement].isPaused) {
 				m_aSFXSystemPool[iElement].Play(bWithChildren);
 			}
 		} else {
@@ -160,14 +160,14 @@ public class SFXPool: Pool {
 	
 	public bool IsPlaying(int iElement) {
 		if(iElement >= 0 && iElement < Size) {
-			return m_aSFXSystemPool[iElement].isPlaying;
+			return m_bIsEmitterType ? m_aSFXEmitterPool[iElement].emit : m_aSFXSystemPool[iElement].isPlaying;
 		}
 		return false;
 	}
 	
 	public bool IsAlive(int iElement) {
 		if(iElement >= 0 && iElement < Size) {
-			return m_aSFXSystemPool[iElement].IsAlive();
+			return m_bIsEmitterType ? (m_aSFXEmitterPool[iElement].emit || m_aSFXEmitterPool[iElement].particleCount > 0) : m_aSFXSystemPool[iElement].IsAlive();
 		}
 		return false;
 	}
@@ -183,7 +183,7 @@ public class SFXPool: Pool {
 				if(bNow) {
 					m_aSFXEmitterPool[iElement].gameObject.GetComponent<SFXData>().Deactivate();
 				}
-			} else if(m_aSFXSystemPool[iElement].gameObject.activeInHierarchy && m_aSFXSystemPool[iElement].IsAlive()) {
+			} else if(!m_bIsEmitterType && m_aSFXSystemPool[iElement].gameObject.activeInHierarchy && m_aSFXSystemPool[iElement].IsAlive()) {
 				m_aSFXSystemPool[iElement].Stop(true);
 				if(bNow) {
 					m_aSFXSystemPool[iElement].GetComponent<SFXData>().Deactivate();
