@@ -574,7 +574,7 @@ public class sGUIButton : sBaseComponents
                             tempGUIButton.ActivateRayControl();
                         }
 
-                        if (Input.GetMouseButtonDown(0) || Input.GetMouseButton(0))
+                        if (m_bRayControl && (Input.GetMouseButtonDown(0) || Input.GetMouseButton(0)))
                         {
                             if (m_animMouseDown != null)
                             {
