@@ -187,7 +187,7 @@ public class BaseAnimController : MonoBehaviour
 
 	private void StartTimer( float fMin , float fMax, System.Action callback)
 	{
-		if ( fMax != 0 && fMin != fMax )
+		if ( fMax != 0 )
 		{
 			float fDelay = Random.Range( fMin , fMax );
 			m_kMoveTimer.Start( fDelay , callback );
