@@ -434,6 +434,7 @@ public class MenuSliceManager : MonoBehaviour
 		m_iCurrentTouchIndex = 0;
 		m_fTotalDistance = 0.0f;
 		m_fTotalMoveTime = 0.0f;
+		UpdateMoveAngleRatio();
 		for (int i = 0; i < m_afMoveList.Length; ++i)
 		{	m_afMoveList[i] = 0.0f;
 			m_afTimeList[i] = 0.0f;
