@@ -4,6 +4,7 @@ using System;
 using System.Xml;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 
 public class EnemyManager : Singleton<EnemyManager> {
@@ -340,28 +341,28 @@ public class EnemyManager : Singleton<EnemyManager> {
 						Hashtable stage = (Hashtable)stages[ j ];
 						EnemyStage oStageData = new EnemyStage();
 						
-						oStageData.m_fLife = float.Parse( stage[ "-lifePoint" ] as string );
-						oStageData.m_fSpeed = float.Parse( stage[ "-speed" ] as string );
+						oStageData.m_fLife = float.Parse( stage[ "-lifePoint" ] as string, CultureInfo.InvariantCulture );
+						oStageData.m_fSpeed = float.Parse( stage[ "-speed" ] as string, CultureInfo.InvariantCulture );
 						oStageData.m_iMoneyEarnOnDie = int.Parse( stage[ "-moneyEarn" ] as string );
-						oStageData.m_fLifeMultiplayerForWaves = float.Parse( stage[ "-incForWave" ] as string );
+						oStageData.m_fLifeMultiplayerForWaves = float.Parse( stage[ "-incForWave" ] as string, CultureInfo.InvariantCulture );
 						oStageData.m_iLivesDamageToPlayer = int.Parse( stage[ "-livesDamage" ] as string );
 						if( stage[ "-barrier" ] != null ){
-							oStageData.m_fDemageBarrier = float.Parse( stage[ "-barrier" ] as string );
+							oStageData.m_fDemageBarrier = float.Parse( stage[ "-barrier" ] as string, CultureInfo.InvariantCulture );
 						}else{
 							oStageData.m_fDemageBarrier = 0;
 						}
 						
 						if( stage[ "-effect" ] != null ){
-							oStageData.m_fEffect = float.Parse( stage[ "-effect" ] as string );
+							oStageData.m_fEffect = float.Parse( stage[ "-effect" ] as string, CultureInfo.InvariantCulture );
 						}
 						if( stage[ "-effectDuration" ] != null ){
-							oStageData.m_fEffectDuration = float.Parse( stage[ "-effectDuration" ] as string );
+							oStageData.m_fEffectDuration = float.Parse( stage[ "-effectDuration" ] as string, CultureInfo.InvariantCulture );
 						}
 						if( stage[ "-effectDistance" ] != null ){
-							oStageData.m_fEffectDistance = float.Parse( stage[ "-effectDistance" ] as string );
+							oStageData.m_fEffectDistance = float.Parse( stage[ "-effectDistance" ] as string, CultureInfo.InvariantCulture );
 						}
 						if( stage[ "-effectFrequency" ] != null ){
-							oStageData.m_fEffectFrequency = float.Parse( stage[ "-effectFrequency" ] as string );
+							oStageData.m_fEffectFrequency = float.Parse( stage[ "-effectFrequency" ] as string, CultureInfo.InvariantCulture );
 						}
 						
 						
@@ -394,7 +395,7 @@ public class EnemyManager : Singleton<EnemyManager> {
 							Appear oAppear = new Appear();
 							
 							oAppear.m_iPoint = int.Parse( appear[ "-point" ] as string );
-							oAppear.m_fTime = float.Parse( appear[ "-time" ] as string );
+							oAppear.m_fTime = float.Parse( appear[ "-time" ] as string, CultureInfo.InvariantCulture );
 							
 							m_aoEnemies[ u ].m_aoAppears.Add( oAppear );
 						}
@@ -413,7 +414,7 @@ public class EnemyManager : Singleton<EnemyManager> {
 							
 							Vomit oVomit = new Vomit();
 							
-							oVomit.m_fVomitTime = float.Parse( vomit[ "-TimeVomit" ] as string );
+							oVomit.m_fVomitTime = float.Parse( vomit[ "-TimeVomit" ] as string, CultureInfo.InvariantCulture );
 							
 							ArrayList subvomits = (ArrayList)vomit[ "Vomit" ];
 							if( subvomits != null ){
@@ -438,7 +439,7 @@ public class EnemyManager : Singleton<EnemyManager> {
 						m_aoEnemies[ u ].m_afTimeBeforeInhibition = new List<float>();
 						for( int j = 0; j < inhibitions.Count; ++j ){
 							Hashtable inhibition = (Hashtable)inhibitions[ j ];
-							m_aoEnemies[ u ].m_afTimeBeforeInhibition.Add( float.Parse( inhibition[ "-timeBeforeInhibition" ] as string ) );
+							m_aoEnemies[ u ].m_afTimeBeforeInhibition.Add( float.Parse( inhibition[ "-timeBeforeInhibition" ] as string, CultureInfo.InvariantCulture ) );
 						}
 					}
 					
@@ -461,7 +462,7 @@ public class EnemyManager : Singleton<EnemyManager> {
 		for( int j = 0; j < aoDamage.Count; ++j ){
 			Hashtable demage = (Hashtable)aoDamage[ j ];
 			m_aiDemageGhostBackOnPath.Add( int.Parse( demage[ "-lifePoint" ] as string ) );
-			m_afDemageGhostBackDistance.Add( float.Parse( demage[ "-backDistance" ] as string ) );
+			m_afDemageGhostBackDistance.Add( float.Parse( demage[ "-backDistance" ] as string, CultureInfo.InvariantCulture ) );
 		}
 	}
 	

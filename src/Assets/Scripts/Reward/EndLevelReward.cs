@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.IO;
+using System.Globalization;
 
 public class EndLevelReward : MonoBehaviour 
 {
@@ -110,7 +111,7 @@ public class EndLevelReward : MonoBehaviour
 	{
         System.Collections.Hashtable coins = oFuelRew[@"Coins"] as System.Collections.Hashtable;
         
-		m_oCoinsReward = new CoinsReward(int.Parse(coins[@"-defaultMaxReward"] as string), float.Parse(coins[@"-defaultMult"] as string));
+		m_oCoinsReward = new CoinsReward(int.Parse(coins[@"-defaultMaxReward"] as string), float.Parse(coins[@"-defaultMult"] as string, CultureInfo.InvariantCulture));
         
         System.Collections.ArrayList arrCoinsRewards = coins[@"CoinsReward"] as System.Collections.ArrayList;
         
@@ -120,7 +121,7 @@ public class EndLevelReward : MonoBehaviour
             {
                 System.Collections.Hashtable oCoinsReward = arrCoinsRewards[i] as System.Collections.Hashtable;
                 
-                m_oCoinsReward.AddCoinsReward(int.Parse(oCoinsReward[@"-level"] as string), int.Parse(oCoinsReward[@"-maxReward"] as string), float.Parse(oCoinsReward[@"-mult"] as string));
+                m_oCoinsReward.AddCoinsReward(int.Parse(oCoinsReward[@"-level"] as string), int.Parse(oCoinsReward[@"-maxReward"] as string), float.Parse(oCoinsReward[@"-mult"] as string, CultureInfo.InvariantCulture));
             }
         }
 
