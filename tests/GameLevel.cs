@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -68,6 +69,31 @@ public class GameLevelTests
 		Assert.Equal(LevelsManager.Instance.GetLevelNumOfCircles(), CirclesManager.Instance.GetNumOfCircles());
 		Assert.True(SpawnManager.Instance.GetWaveCount() > 0);
 		Assert.NotNull(GameObject.Find("StartInt_PlayButton"));
+	}
+
+	// On a phone set to Italian, whose decimal mark is a comma, the data's dotted decimals read as in English
+	[Fact]
+	public void OnAPhoneInItalianTheDataReadsAsInEnglish()
+	{
+		float[] afEnglish = DataRead();
+		CultureInfo oCulture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+		try
+		{
+			Assert.Equal(afEnglish, DataRead());
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = oCulture;
+		}
+	}
+
+	// Level 2's first wave times and a tower's reach, an enemy's speed and the combo timing, each with decimals in the data
+	static float[] DataRead()
+	{
+		Level(2);
+		return LevelsManager.Instance.GetSpawnTimes(0).Concat(ComboManager.Instance.GetInitTimeAndMult(2))
+			.Concat(new[] { TowerManager.Instance.GetDefenceDistance(1, -1), EnemyManager.Instance.GetEnemySpeed(0, "Normale") }).ToArray();
 	}
 
 	[Fact]
