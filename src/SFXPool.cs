@@ -68,6 +68,8 @@ public class SFXPool: Pool {
 			} else {
 				m_vEmitterOffset.x = m_vOrigEmitterOffset.x;
 			}
+		} else {
+			m_vEmitterOffset.x = m_vOrigEmitterOffset.x;
 		}
 	}
 	

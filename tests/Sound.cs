@@ -17,6 +17,11 @@ public class SoundTests
 			Scenes.Add<ParticleSystem>(oBlood, "duration", 1f, "startLifetime", 0.5f, "loop", false);
 			Scenes.Add<AudioSource>(oBlood);
 			Scenes.Add<SFXData>(oBlood, "m_eEmitterType", SFXEnum.BLOOD, "m_iEmitterCount", 2);
+			GameObject oPoof = Scenes.Obj("SFX_Poof", oManager);
+			oPoof.tag = "SFX";
+			oPoof.transform.localPosition = new Vector3(0.5f, 0f, 0f);
+			Scenes.Add<ParticleSystem>(oPoof, "duration", 1f, "startLifetime", 0.5f);
+			Scenes.Add<SFXData>(oPoof, "m_eEmitterType", SFXEnum.ENE_GENERATOR_POOF, "m_iEmitterCount", 2);
 		});
 		UnityHost.LoadLevel("Sound");
 		UnityHost.Step(Host.Frame);
@@ -43,5 +48,11 @@ public class SoundTests
 		Assert.Equal(iFirst, oSFX.Play(SFXEnum.BLOOD, Vector3.zero));
 		Assert.True(oFirst.activeSelf);
 		Assert.True(oSFX.IsPlaying(SFXEnum.BLOOD, iFirst));
+
+		// A flipped effect is offset the other way; the next one, not flipped, is offset as made
+		int iFlipped = oSFX.Play(SFXEnum.ENE_GENERATOR_POOF, new Vector3(3f, 1f, 0f), SFXManager.Hash("flipXLocalPosition", true), false);
+		Assert.Equal(new Vector3(2.5f, 1f, 0f), oSFX.GetSFX(SFXEnum.ENE_GENERATOR_POOF, iFlipped).transform.position);
+		int iPlain = oSFX.Play(SFXEnum.ENE_GENERATOR_POOF, new Vector3(3f, 1f, 0f), false);
+		Assert.Equal(new Vector3(3.5f, 1f, 0f), oSFX.GetSFX(SFXEnum.ENE_GENERATOR_POOF, iPlain).transform.position);
 	}
 }
